@@ -172,13 +172,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             if (Items.Count <= 1)
             {
                 // remove request for the last section could not be performed.
-                Messages.MessageManager.Instance.Submit(new Messages.DATA_CANNOT_REMOVE_LAST_ITEM());
+                RoadGenerator.Messages.MessageManager.Instance.Submit(new RoadGenerator.Messages.DATA_CANNOT_REMOVE_LAST_ITEM());
                 return null;
             }
 
             if (Key < 0)
             {
-                Messages.MessageManager.Instance.Submit(new Messages.DATA_CANNOT_REMOVE_ITEMS_WITH_NEGATIVE_KEYS());
+                RoadGenerator.Messages.MessageManager.Instance.Submit(new RoadGenerator.Messages.DATA_CANNOT_REMOVE_ITEMS_WITH_NEGATIVE_KEYS());
                 return null;
             }
 
@@ -202,7 +202,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                     (Key == 0))
                 {
                     // remove request for the last section could not be performed.
-                    Messages.MessageManager.Instance.Submit(new Messages.DATA_CANNOT_REMOVE_LAST_SECTION());
+                    RoadGenerator.Messages.MessageManager.Instance.Submit(new RoadGenerator.Messages.DATA_CANNOT_REMOVE_LAST_SECTION());
                     return null;
                 }
 

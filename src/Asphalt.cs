@@ -4,7 +4,6 @@ using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
 
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using torneTec.ModelDesk.RoadGenerator.Data.Converter;
 using torneTec.ModelDesk.RoadGenerator.Data.XGrid;
 
 using torneTec.Visualization.PropertyGrid;

@@ -79,6 +79,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         }
 
         /// <summary>
+        /// Factor converting degree into radien
+        /// </summary>
+        public const double DegreeToRad = Math.PI / 180.0;
+
+        /// <summary>
         /// Conversion of radien into degree
         /// </summary>
         /// <param name="Radian">Angle in radien</param>

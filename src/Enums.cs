@@ -51,6 +51,26 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
     #region Road
 
     /// <summary>
+    /// Help ids of the segment properties
+    /// </summary>
+    public enum HelpId
+    {
+        SegmentType = 0x1F800015,
+        SegmentName = 0x1F800016,
+        SegmentLength = 0x1F800017,
+        SegmentStart = 0x1F800018,
+        SegmentIndex = 0x1F800019
+    }
+
+    /// <summary>
+    /// Record markers of the segments in the MAT road vector
+    /// </summary>
+    public enum ElementType
+    {
+        Circular = 11113
+    }
+
+    /// <summary>
     /// Types of segments
     /// </summary>
     public enum SegmentTypes
@@ -408,7 +428,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// Puddle
         /// </summary>
         [EnumMember]
-        Puddle
+        Puddle,
+        /// <summary>
+        /// Standard texture
+        /// </summary>
+        [EnumMember]
+        Standard
     }
 
     #endregion Maps

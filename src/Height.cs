@@ -4,7 +4,6 @@ using torneTec.Visualization.PropertyGrid;
 using torneTec.ModelDesk.RoadGenerator.Data.XGrid;
 using torneTec.ModelDesk.RoadGenerator.Data.Properties;
 using torneTec.ModelDesk.RoadGenerator.Data.ReferenceLineExporter;
-using torneTec.ModelDesk.RoadGenerator.Data.RoadSignImporter;
 using System.ComponentModel;
 using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
 using torneTec.ModelDesk.RoadGenerator.Data.Messages;

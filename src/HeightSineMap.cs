@@ -4,12 +4,10 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
-using torneTec.ModelDesk.RoadGenerator.Data.Log;
 using torneTec.ModelDesk.RoadGenerator.Data.XGrid;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.ModelDesk.RoadGenerator.Data.Properties;
-using torneTec.ModelDesk.RoadGenerator.Data.XGrid.UITypeEditor;
 
 
 namespace torneTec.ModelDesk.RoadGenerator.Data

@@ -87,7 +87,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             if (Count >= 4)
             {
                 // maximum lane count reached, operation not possible
-                Messages.MessageManager.Instance.Submit(new Messages.DATA_MAX_LANE_COUNT_REACHED());
+                RoadGenerator.Messages.MessageManager.Instance.Submit(new RoadGenerator.Messages.DATA_MAX_LANE_COUNT_REACHED());
                 return false;
             }
 

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
-using torneTec.ModelDesk.RoadGenerator.Data.Log;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.ModelDesk.RoadGenerator.Data.XGrid;

@@ -1,16 +1,13 @@
 using System;
 using torneTec.ModelDesk.RoadGenerator.Data.ReferenceLineExporter;
-using torneTec.ModelDesk.RoadGenerator.Data.RoadImporter;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.ModelDesk.RoadGenerator.Data.XGrid;
 using torneTec.ModelDesk.RoadGenerator.Data.Properties;
 using torneTec.Common.MessageHandler;
 using torneTec.ModelDesk.RoadGenerator.Messages;
-using torneTec.ModelDesk.RoadGenerator.Interfaces;
 using System.Runtime.Serialization;
 using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
 using torneTec.ModelDesk.RoadGenerator.Data.Messages;
-using torneTec.ModelDesk.RoadGenerator.Data.Debugger;
 
 namespace torneTec.ModelDesk.RoadGenerator.Data
 {

@@ -7,7 +7,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
 
     using torneTec.CSMatIO.Io;
     using torneTec.CSMatIO.Types;
-    using torneTec.ModelDesk.RoadGenerator.Data.TypeConverters;
     using torneTec.ModelDesk.RoadGenerator.Data.Serialization;
     using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
 
