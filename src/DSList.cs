@@ -70,6 +70,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 Key = m_Items.Count;
             }
             m_Items.Insert(Key, Value);
+            // Keys are positions, so the new item and those behind it get their new keys.
+            for (int i = Key; i < m_Items.Count; i++)
+                m_Items[i].Key = i;
             return true;
         }
 
@@ -101,6 +104,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 Result = m_Items[Key];
                 m_Items.RemoveAt(Key);
+                // Keys are positions, so the items behind the removed one move down one key.
+                for (int i = Key; i < m_Items.Count; i++)
+                    m_Items[i].Key = i;
             }
             return Result;
         }
