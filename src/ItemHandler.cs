@@ -240,16 +240,20 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			// copy or insert the items of the handler to copy
 			foreach (V ItemToCopy in ItemHandlerToCopy)
 			{
-				// Items with a matching key are updated in place; missing ones are cloned and
-				// inserted.
+				// Items with a matching key and type are updated in place; missing ones are cloned
+				// and inserted, and one of another type is replaced by such a clone.
 				Item = GetItem(ItemToCopy.Key);
 
-				if (Item != null)
+				if (Item != null && Item.GetType() == ItemToCopy.GetType())
 				{
 					Item.CopyFrom(ItemToCopy);
 				}
 				else
 				{
+					if (Item != null)
+					{
+						Remove(Item.Key);
+					}
 					// road has to be cloned since the paste command caches this reference and the user then is able to paste road more than once
 					Item = (V)ItemToCopy.Clone();
 					Insert(Item.Key, Item);
@@ -257,7 +261,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			}
 
 			// remove items that are not present in the handler to copy
-			foreach (V ItemInCopyHandler in Items)
+			foreach (V ItemInCopyHandler in GetAllItems())
 			{
 				// Afterwards this handler holds exactly the keys of the source handler.
 				Item = ItemHandlerToCopy.GetItem(ItemInCopyHandler.Key);
@@ -366,7 +370,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				Value.ChangeKeyRequestHandler -= new Item<K>.ChangeKeyRequest(ChangeKey);
 				// IsValid false marks the item as detached from any handler.
 				Value.IsValid = false;
-				m_Items.Remove(Key);
+				m_Items.Remove(Value.Key);
 				this.EmitPropertyChangedEvent(this, new PropertyChangedEventArgs("Remove"));
 			}
 			return Value;
