@@ -137,8 +137,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             else
             {
                 double[][] ValueOneDim = DSArray.GetArray();
-                // A "ds" row of length 1 or less is ignored here, as if it were missing.
-                if (ValueOneDim.Length == 1 && ValueOneDim[0].Length > 1)
+                // An empty "ds" row is ignored here, as if it were missing.
+                if (ValueOneDim.Length == 1 && ValueOneDim[0].Length > 0)
                 {
                     TransitionLength = ValueOneDim[0];
                 }

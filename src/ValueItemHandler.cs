@@ -197,6 +197,26 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             return base.ChangeKey(OldKey, NewKey);
         }
 
+        /// <summary>
+        /// Removes an item and links its neighbours to each other.
+        /// </summary>
+        /// <param name="Key">Key</param>
+        /// <returns>Removed item or null</returns>
+        public override V Remove(double Key) {
+            V Value = base.Remove(Key);
+
+            if(Value != null) {
+                if(Value.Previous != null)
+                    Value.Previous.Next = Value.Next;
+                if(Value.Next != null)
+                    Value.Next.Previous = Value.Previous;
+                Value.Previous = null;
+                Value.Next = null;
+            }
+
+            return Value;
+        }
+
 
         /// <summary>
         /// Removes all items (exception the first item, since it's the road start).
@@ -392,12 +412,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
 
             // clear storage
             foreach(V CurrentItem in GetAllItems()) {
-                // Items are unlinked while the store is cleared, so old items keep no references
-                // into the chain.
-                Items.Remove(CurrentItem.Key);
-
-                CurrentItem.Previous = null;
-                CurrentItem.Next = null;
+                // Remove detaches and unlinks the old items, so they keep no references into the
+                // chain and their later changes do not reach this handler.
+                Remove(CurrentItem.Key);
             }
 
             // load imported items
@@ -470,9 +487,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             if(MATS != null) {
                 double[][] MATSValue = MATS.GetArray();
                 
-                // Arrays with one or zero entries are left as null here. This follows the 1×N
-                // layout that Export writes.
-                if(MATSValue.Length == 1 && MATSValue[0].Length > 1) { // there is a valid array
+                // Empty arrays are left as null here. This follows the 1×N layout that Export
+                // writes, 1×1 for a single item.
+                if(MATSValue.Length == 1 && MATSValue[0].Length > 0) { // there is a valid array
                     sValues = MATSValue[0];
                 }
             } else {
@@ -483,7 +500,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             if(MATV != null) {
                 double[][] MATVValue = MATV.GetArray();
                 
-                if(MATVValue.Length == 1 && MATVValue[0].Length > 1) { // there is a valid array
+                if(MATVValue.Length == 1 && MATVValue[0].Length > 0) { // there is a valid array
                     vValues = MATVValue[0];
                 }
             } else {
