@@ -18,12 +18,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
     public class LateralSlope : ValueItem
     {
         /// <summary>
-        /// Backing value in percent. The angle in degrees is kept in the base Value, and both
-        /// setters update the two together so they always describe the same slope.
-        /// </summary>
-        double m_Gradient;
-
-        /// <summary>
         /// Gets or sets the name of the object.
         /// </summary>
         /// <value>
@@ -78,16 +72,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         [SortOrder(40)]
         public double Gradient
         {
-            get { return m_Gradient; }
+            // Derived from the angle in degrees kept in the base Value, so both always describe
+            // the same slope. Degrees to percent: tan(5.71°) * 100 ≈ 10 %.
+            get { return (Math.Tan(Value * (Math.PI / 180))) * 100; }
             set
             {
                 // A change smaller than MinimalDoubleValue, or one outside the gradient limits,
-                // leaves both fields untouched and raises no change events.
+                // leaves the slope untouched and raises no change events.
                 if (Math.Abs(value - Gradient) > DefaultValue.Instance.GeneralSettings.MinimalDoubleValue &&
                     DefaultValue.Instance.Roads.ValueItems.MinGradient <= value &&
                     value <= DefaultValue.Instance.Roads.ValueItems.MaxGradient)
                 {
-                    m_Gradient = value;
                     // Percent to degrees: the slope rises value units over 100 units of width, so
                     // 10 % gives atan2(10, 100) ≈ 5.71°. Value is written before the events are
                     // raised, so Angle already reads the new degrees when listeners react.
@@ -133,9 +128,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                     DefaultValue.Instance.Roads.ValueItems.MinAngle <= value)
                 {
                     Value = value;
-                    // Degrees to percent: tan(5.71°) * 100 ≈ 10 %. The angle limits have to stay
-                    // well inside ±90°, because the tangent grows without bound as it nears them.
-                    m_Gradient = (Math.Tan(value * (Math.PI / 180))) * 100;
+                    // The angle limits have to stay well inside ±90°, because the gradient
+                    // (its tangent) grows without bound as it nears them.
                     EmitPropertyChangedEvent(new PropertyChangedEventArgs("Angle"));
                     EmitPropertyChangedEvent(new PropertyChangedEventArgs("Gradient"));
                 }
@@ -171,9 +165,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public LateralSlope()
         {
             this.S = 0;
-            // This goes through the Angle setter, so it also fills m_Gradient and checks the
-            // default against the angle limits. If the default is 0, the change check rejects it
-            // and m_Gradient keeps its zero start value, which is still consistent.
+            // This goes through the Angle setter, so it checks the default against the angle
+            // limits.
             this.Angle = DefaultValue.Instance.Roads.ValueItems.Angle;
         }
         
