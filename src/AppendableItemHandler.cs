@@ -47,31 +47,69 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         ///<inheritdoc cref="ItemHandler{I,V}.CopyFrom"/>
         public override void CopyFrom(ItemHandler<int, V> ItemHandlerToCopy)
         {
-            // Items present on both sides are updated in place, so existing object identities and
-            // their event subscriptions are kept.
-            int Min = Math.Min(ItemHandlerToCopy.Count, Items.Count);
+            // The end sections are left out here and paired with each other below, so the other
+            // items are paired by index.
+            V SourceEnd = ItemHandlerToCopy[ItemHandlerToCopy.Count - 1];
+            int SourceCount = IsEndSection(SourceEnd) ? ItemHandlerToCopy.Count - 1 : ItemHandlerToCopy.Count;
+            int TargetCount = IsEndSection(LastItem) ? Items.Count - 1 : Items.Count;
+
+            // Items present on both sides with the same type are updated in place, so existing
+            // object identities and their event subscriptions are kept. Others are replaced.
+            int Min = Math.Min(SourceCount, TargetCount);
             for (int i = 0; i < Min; i++)
             {
                 V ij = this[i];
 
-                ij.CopyFrom(ItemHandlerToCopy[i]);
+                if (ij.GetType() == ItemHandlerToCopy[i].GetType())
+                    ij.CopyFrom(ItemHandlerToCopy[i]);
+                else
+                    this.ReplaceItem(i, (V)ItemHandlerToCopy[i].Clone());
             }
-            if (Items.Count < ItemHandlerToCopy.Count)
+            if (TargetCount < SourceCount)
             {
-                for (int i = Min; i < ItemHandlerToCopy.Count; i++)
+                for (int i = Min; i < SourceCount; i++)
                 {
                     this.Append((V)ItemHandlerToCopy[i].Clone());
                 }
             }
             else
             {
-                // Surplus items are removed from the end backwards. Remove refuses end sections
-                // and the last remaining item, so those can stay.
-                for (int i = Items.Count; Min < i; i--)
+                // Surplus items are removed from the end backwards. Remove refuses the last
+                // remaining item, so that one can stay.
+                for (int i = TargetCount; Min < i; i--)
                 {
                     this.Remove(i - 1);
                 }
             }
+
+            if (IsEndSection(SourceEnd))
+            {
+                V End = LastItem;
+                if (IsEndSection(End) && End.GetType() == SourceEnd.GetType())
+                {
+                    End.CopyFrom(SourceEnd);
+                }
+                else
+                {
+                    // Swapped without events, so that listeners do not rebuild the end section
+                    // in between. A clone loses the flags, so they are copied.
+                    EmitEvents = false;
+                    if (IsEndSection(End))
+                    {
+                        End.InternalFlags = AdditionalFlags.None;
+                        this.Remove(Items.Count - 1);
+                    }
+                    End = (V)SourceEnd.Clone();
+                    End.InternalFlags = SourceEnd.InternalFlags;
+                    this.Append(End);
+                    EmitEvents = true;
+                }
+            }
+        }
+
+        private static bool IsEndSection(V Item)
+        {
+            return Item != null && (Item.InternalFlags & AdditionalFlags.EndSection) == AdditionalFlags.EndSection;
         }
 
         /// <inheritdoc cref="ItemHandler{I,V}.Insert"/>
