@@ -24,6 +24,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
       /// Holds the end curvature from before IsInfinite was set, so that clearing it can bring the
       /// value back.
       /// </summary>
+      [DataMember(Name = "PreviousEndCurvature")]
       private double PreviousEndCurvature;
 
       /// <summary>
@@ -159,6 +160,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             // Set before the base copy so that the base's curvature values are not cleared
             // afterwards by the IsInfinite setter.
             IsInfinite = (Item as Clothoid).IsInfinite;
+            PreviousEndCurvature = (Item as Clothoid).PreviousEndCurvature;
          }            
          base.CopyFrom(Item);
       }
