@@ -1,0 +1,93 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using torneTec.ModelDesk.RoadGenerator.Data;
+using Xunit;
+
+namespace RoadGeneratorData.Tests
+{
+    [Collection("Profile")]
+    public class RoadFileTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+
+        public RoadFileTests() { Directory.CreateDirectory(m_Dir); }
+
+        public void Dispose() { Directory.Delete(m_Dir, true); }
+
+        private static string Describe(Road R)
+        {
+            return string.Join(";", R.Segments.GetAllItems().Select(x => x.Type + " " + x.Length))
+                + "|" + string.Join(";", R.Heights.GetAllItems().Select(x => x.S + " " + x.H))
+                + "|" + string.Join(";", R.LateralSlopes.GetAllItems().Select(x => x.S + " " + x.Angle))
+                + "|" + string.Join(";", R.LaneSections.GetAllItems().Select(x => x.S + " " + x.Lanes.Count))
+                + "|" + string.Join(";", R.EnvironmentSections.GetAllItems().Select(x => x.S + " " + x.Type))
+                + "|" + string.Join(";", R.Maps.GetAllItems().Select(x => x.Type + " " + x.StartPoint.X + " " + x.StartPoint.Y))
+                + "|" + string.Join(";", R.Objects.GetAllItems().Select(x => x.GetType().Name + " " + x.Position.X + " " + x.Position.Y))
+                + "|" + string.Join(";", R.UserSignals.Select(x => x.Value)) + "|" + R.RoadClosed;
+        }
+
+        [Fact]
+        public void RoadRoundTripsThroughRoadFileWithMatFileBeside()
+        {
+            var road = new Road("Saved");
+            road.Segments.Append(new Circular { Radius = 50, Angle = 90 });
+            road.Heights.Insert(30, new Height { H = 2 });
+            road.LateralSlopes.Insert(20, new LateralSlope { Angle = 3 });
+            road.EnvironmentSections.ChangeType(0, EnvironmentSectionTypes.Bridge);
+            road.LaneSections[0].Lanes.Insert(1, new Lane());
+            road.Maps.Insert(new MapPoint(60, 1, typeof(FrictionMap)), new FrictionMap());
+            road.Objects.Insert(new Point(10, 8), new ObjectsTree());
+            string file = Path.Combine(m_Dir, "saved.rd");
+
+            Assert.True(Road.SerializeRoad(road, file, false));
+            Assert.False(Road.SerializeRoad(road, file, false));
+            Assert.True(File.Exists(Path.Combine(m_Dir, "saved.mat")));
+            Assert.False(File.Exists(Path.Combine(m_Dir, "saved.ref")));
+            Assert.True(Road.IsRoadValid(file));
+            Road read = Road.DeSerializeRoad(file);
+            Assert.Equal("Saved", read.Name);
+            Assert.Equal(road.Length, read.Length, 9);
+            Assert.Equal(Describe(road), Describe(read));
+        }
+
+        [Fact]
+        public void BadRoadFileGivesNullAndMessage()
+        {
+            string file = Path.Combine(m_Dir, "bad.rd");
+            File.WriteAllText(file, "<Road>no road</Road>");
+            var messages = new StringWriter();
+            var listener = new TextWriterTraceListener(messages);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                Assert.Null(Road.DeSerializeRoad(file));
+                Assert.False(Road.IsRoadValid(file));
+                Assert.Null(Road.DeSerializeRoad(Path.Combine(m_Dir, "missing.rd")));
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
+            Assert.Contains("The file '" + file + "' is not a valid XML file", messages.ToString());
+        }
+
+        [Fact]
+        public void ProfileOptionWritesReferenceLineFile()
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "RoadGenerator.ini"), "[Options]\nGenerateReferenceLine=1\n");
+            string old = Environment.GetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR");
+            Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", m_Dir);
+            try
+            {
+                Assert.True(Road.SerializeRoad(new Road("Ref"), Path.Combine(m_Dir, "ref.rd"), false));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
+            }
+            Assert.Contains("<", File.ReadAllText(Path.Combine(m_Dir, "ref.ref")));
+        }
+    }
+}
