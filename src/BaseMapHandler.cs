@@ -263,24 +263,25 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             bool IsPositiveWidthEndRangeCondition;
             bool IsPositiveWidthStartRangeCondition;
             bool IsPositiveWidthMapRangeCondition;
-            // Collects the keys from the origin up to X = RangeS.Y. RangeS.X is the start and
-            // RangeS.Y the end of the longitudinal range.
-            BaseMap[] PosYMaps = GetItemsInRange(new MapPoint(0, 0, typeof(V)), new MapPoint(RangeS.Y, 0, typeof(V)));
+            // Collects the maps that start up to X = RangeS.Y, whatever their Y. RangeS.X is the
+            // start and RangeS.Y the end of the longitudinal range.
+            BaseMap[] PosYMaps = GetItemsInRange(new MapPoint(0, double.NegativeInfinity, typeof(V)), new MapPoint(RangeS.Y, double.PositiveInfinity, typeof(V)));
             foreach (BaseMap MapInRange in PosYMaps)
             {
-                // The map's end (start + length) lies within the range.
-                IsPositiveLengthRangeCondition = MapInRange.StartPoint.X + MapInRange.LengthOfMap >= RangeS.X && MapInRange.StartPoint.X + MapInRange.LengthOfMap <= RangeS.Y;
+                // The map's end (start + length) lies at or behind the range start, so the map
+                // overlaps the range.
+                IsPositiveLengthRangeCondition = MapInRange.StartPoint.X + MapInRange.LengthOfMap >= RangeS.X;
                 // The map's start lies within the range.
                 IsNormalLengthRangeCondition = MapInRange.StartPoint.X >= RangeS.X && MapInRange.StartPoint.X <= RangeS.Y;
                 if (RangeD != null)
                 {
                     if (IsNormalLengthRangeCondition)
                     {
-                        IsPositiveWidthStartRangeCondition = MapInRange.StartPointRight.Y >= RangeD.X;
-                        IsPositiveWidthMapRangeCondition = MapInRange.StartPointLeft.Y <= RangeD.Y;
-                        // The lateral test is an OR of two one-sided bounds. It uses the right and
-                        // left edges at the map's start.
-                        if (IsPositiveWidthStartRangeCondition || IsPositiveWidthMapRangeCondition)
+                        IsPositiveWidthStartRangeCondition = MapInRange.StartPointRight.Y <= RangeD.Y;
+                        IsPositiveWidthMapRangeCondition = MapInRange.StartPointLeft.Y >= RangeD.X;
+                        // The map's lateral extent between its right and left edges at its start
+                        // overlaps the lateral range.
+                        if (IsPositiveWidthStartRangeCondition && IsPositiveWidthMapRangeCondition)
                         {
                             PositiveYMapList.Add(MapInRange);
                         }
@@ -289,9 +290,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                     {
                         // If the start is outside the range, the lateral edges are checked at the
                         // map's end instead.
-                        IsPositiveWidthEndRangeCondition = MapInRange.EndPointRight.Y >= RangeD.X;
-                        IsPositiveWidthMapRangeCondition = MapInRange.EndPointLeft.Y <= RangeD.Y;
-                        if (IsPositiveWidthEndRangeCondition || IsPositiveWidthMapRangeCondition)
+                        IsPositiveWidthEndRangeCondition = MapInRange.EndPointRight.Y <= RangeD.Y;
+                        IsPositiveWidthMapRangeCondition = MapInRange.EndPointLeft.Y >= RangeD.X;
+                        if (IsPositiveWidthEndRangeCondition && IsPositiveWidthMapRangeCondition)
                         {
                             PositiveYMapList.Add(MapInRange);
                         }

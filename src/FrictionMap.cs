@@ -130,8 +130,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
               // Redistributes the S axis evenly over the new length while keeping the number of
               // columns.
               VectorS.MakeEquidistant(value);
-              // This raises the change event under the name Width, not Length.
-              EmitPropertyChangedEvent(new PropertyChangedEventArgs("Width"));
+              EmitPropertyChangedEvent(new PropertyChangedEventArgs("Length"));
             }
         }         
       }
@@ -220,6 +219,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       if (Item is FrictionMap)
       {
         TextureType = ((Item as FrictionMap).TextureType);
+        // The field is set, as the table values are copied already and no question is put.
+        m_FrictionMapTableType = (Item as FrictionMap).FrictionMapTableType;
       }
     }
 
@@ -289,7 +290,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             OriginalPropertydescriptor.Name.Equals("StartPointForXGrid") ||
             OriginalPropertydescriptor.Name.Equals("Length") ||
             OriginalPropertydescriptor.Name.Equals("Width") ||
-            OriginalPropertydescriptor.Name.Equals("Table") ||
+            (OriginalPropertydescriptor.Name.Equals("Table") && this.FrictionMapTableType == FrictionMapType.Table) ||
             OriginalPropertydescriptor.Name.Equals("TextureType"))
         {
           AddAttributePropertyDescriptor NewPropertyDescriptor = new AddAttributePropertyDescriptor(OriginalPropertydescriptor);

@@ -232,8 +232,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       {
         Distance = HSM.Distance;
         Height = HSM.Height;
-        ProfileCount = HSM.ProfileCount;
+        // ProfileLength goes first, so ProfileCount is checked against the new maximum.
         ProfileLength = HSM.ProfileLength;
+        ProfileCount = HSM.ProfileCount;
       }
     }
     public override double[] WriteMAT()

@@ -315,8 +315,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         {
             get
             {
-                // The right edge lies at the start point minus the first D entry.
-                return (new Point(StartPoint.X + LengthOfMap, StartPoint.Y - DoubleVectorD[0]));
+                // The right edge lies at the start point plus the first D entry, which is at most 0.
+                return (new Point(StartPoint.X + LengthOfMap, StartPoint.Y + DoubleVectorD[0]));
             }
         }
         /// <summary>
@@ -338,7 +338,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         {
             get
             {
-                return (new Point(StartPoint.X, StartPoint.Y - DoubleVectorD[0]));
+                return (new Point(StartPoint.X, StartPoint.Y + DoubleVectorD[0]));
             }
         }
         #endregion
@@ -410,7 +410,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             int type = -1;              // temporary variable for map type
             double[] S = null;          // temporary variable for real-valued nonnegative numbers for strictly increasing longitudinal vector
             double[] D = null;          // temporary variable for strictly increasing transversal vector
-            Point start = new Point(-1, -1);// temporary variable for section start-point
+            Point start = new Point(-1, double.NegativeInfinity);// temporary variable for section start-point (-1 and -infinity: s0 and d0 not read)
             double[][] map = null;      // temporary variable for height / friction map
 
             MessageHandling.SubmitImportStarted("\'" + Properties.Resources.CustomHeightMapCategory + "\' or \'" + Properties.Resources.CustomFrictionMapCategory + "\'", FileName);
@@ -496,7 +496,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                                 double[][] sVal = s0Base.GetArray();
                                 if ((sVal.Length == 1) && (sVal[0].Length == 1))
                                 {
-                                    start.X = Math.Abs(sVal[0][0]);
+                                    start.X = sVal[0][0];
                                 }
                             }
                             if (d0Base != null)
@@ -504,7 +504,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                                 double[][] dVal = d0Base.GetArray();
                                 if ((dVal.Length == 1) && (dVal[0].Length == 1))
                                 {
-                                    start.Y = Math.Abs(dVal[0][0]);
+                                    start.Y = dVal[0][0];
                                 }
                             }
                         }
@@ -582,11 +582,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 return (null);
             }
 
-            // The product is negative only when exactly one of s0 and d0 was read, since both
-            // start at -1 and read values are made non-negative by Math.Abs. Example: s0 = 5 and
-            // d0 missing gives 5 * -1 = -5. This only reports an unusual format and the import
-            // goes on.
-            if (start.X * start.Y < 0)
+            // Exactly one of s0 and d0 was read (a negative s0 counts as not read). This only
+            // reports an unusual format and the import goes on.
+            if ((start.X >= 0) == double.IsNegativeInfinity(start.Y))
             {
                 MessageHandling.SubmitImportOfUnusualFormat(Properties.Resources.ImportTableMapIncompleteStartPoint);
             }
@@ -640,7 +638,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
             // A start point is applied only when both s0 and d0 were read; otherwise the new map
             // keeps the default start point from its constructor.
-            if (start.X >= 0 && start.Y >= 0)
+            if (start.X >= 0 && !double.IsNegativeInfinity(start.Y))
             {
                 ret.StartPoint = new Point(start);
             }
@@ -740,8 +738,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 horizontalWriteVector[0, d] = horizontalWriteVector[0, d] + DShift;
             }
-            // The Y start is shifted by the D shift and moved down by the map width.
-            Point NewStart = new Point(StartPoint.X + SShift, StartPoint.Y + DShift - Width);
+            // The Y start moves to the first D entry, so each row keeps its lateral position.
+            Point NewStart = new Point(StartPoint.X + SShift, StartPoint.Y - DShift);
 
             ret[0] = 55555.0;
             ret[1] = NewStart.X;
@@ -959,6 +957,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 VectorS newS = new VectorS(S.Length);
                 VectorD newD = new VectorD(D.Length);
                 Table newMap = new Table(S.Length, D.Length);
+                newMap.MinimalAllowedValue = m_Map.MinimalAllowedValue;
+                newMap.MaximalAllowedValue = m_Map.MaximalAllowedValue;
 
                 if (newS.UpdateVector(S) == false)
                 {

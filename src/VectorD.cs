@@ -205,7 +205,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             Copy.Sort();
             
             // Number concerning the position, such that the vector does not only contain positive or zero numbers
-            double Update = -(Copy[Copy.Count - 1] + Copy[0]) / 2.0;
+            // (a vector that already holds 0 in its range keeps its position)
+            double Update = (Copy[0] <= 0 && Copy[Copy.Count - 1] >= 0) ? 0 : -(Copy[Copy.Count - 1] + Copy[0]) / 2.0;
 
             // here algorithms removes items which are not strictly increasing
 
@@ -227,8 +228,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
             VectorD Val = new VectorD(Set.Count);
 
-            // UpdateVector rejects the data when it is not centred or increasing. It should pass
-            // here, because the values are sorted, deduplicated and centred.
+            // UpdateVector rejects the data when it does not hold 0 in its range or is not
+            // increasing. It should pass here, because the values are sorted, deduplicated and
+            // hold 0.
             Val.UpdateVector(Set.ToArray());
 
             base.CopyFrom(Val);
@@ -291,8 +293,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
             if (Position == 0)
             {
-                this[0] = 0;
-                this[1] = this[2] / 2;
+                // A row inserted at the front is placed 1 below its successor.
+                this[0] = this[1] - 1.0;
                 return;
             }
             // An interior row gets the midpoint of its neighbours. For example, between -1 and 3
