@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace torneTec.ModelDesk.RoadGenerator.Data
 {
@@ -136,6 +137,30 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
 
             return null;
+        }
+
+        ///<remarks>Insert and Remove take only the outermost lane of a side, so lanes missing in the source
+        /// are removed from the outside in and the source's lanes are copied from the centre outwards.</remarks>
+        ///<inheritdoc cref="ItemHandler{I,V}.CopyFrom"/>
+        public override void CopyFrom(ItemHandler<int, Lane> ItemHandlerToCopy)
+        {
+            if (ItemHandlerToCopy == null)
+                return;
+
+            foreach (Lane ItemInCopyHandler in GetAllItems().OrderByDescending(L => Math.Abs(L.Key)))
+            {
+                if (ItemHandlerToCopy.GetItem(ItemInCopyHandler.Key) == null)
+                    Remove(ItemInCopyHandler.Key);
+            }
+
+            foreach (Lane ItemToCopy in ItemHandlerToCopy.GetAllItems().OrderBy(L => Math.Abs(L.Key)))
+            {
+                Lane Item = GetItem(ItemToCopy.Key);
+                if (Item != null)
+                    Item.CopyFrom(ItemToCopy);
+                else
+                    Insert(ItemToCopy.Key, (Lane)ItemToCopy.Clone());
+            }
         }
 
         ///<inheritdoc cref="ItemHandler{I,V}.ReplaceItem"/>

@@ -575,6 +575,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 m_AdditionalOuterLine.Width = this.Width;
                 m_AdditionalOuterLine.LineColor = this.LineColor;
             }
+            // As after loading, SolidDash reads its second line's length and ratio from the broken outer line.
+            if (this.Type == LineTypes.SolidDash)
+            {
+                m_LengthOfSecondLine = (m_AdditionalOuterLine as BrokenLineProperty).Length;
+                m_LineDistanceRatioOfSecondLine = (m_AdditionalOuterLine as BrokenLineProperty).LineDistanceRatio;
+            }
         }
         protected override PropertyDescriptor FilterModify(PropertyDescriptor OriginalPropertydescriptor)
         {

@@ -213,8 +213,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             CenterLane lane = Item as CenterLane;
             if (lane != null)
             {
-                // Settings are copied into the existing line objects, so subscribed handlers stay
-                // attached; the line types here are not replaced.
+                // The line types are taken over first, then the settings are copied into the
+                // line objects of these types.
+                LeftLineType = lane.LeftLineType;
+                RightLineType = lane.RightLineType;
                 LeftLine.CopyFrom(lane.LeftLine);
                 RightLine.CopyFrom(lane.RightLine);
             }
@@ -348,7 +350,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 m_OuterLine.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
 
                 //inform everyone that Lane has changed!
-                EmitObjectChanged(m_OuterLineType, new EventArgs());
+                EmitObjectChanged(this, new EventArgs());
                 //inform property grid and co what happend
                 EmitPropertyChangedEvent(new PropertyChangedEventArgs("OuterLine"));
                 EmitPropertyChangedEvent(new PropertyChangedEventArgs("OuterLineType"));
@@ -376,7 +378,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             base.CopyFrom(Item);
             if (Item is Lane)
             {
-                // Copies into the existing outer line, leaving its handler subscription in place.
+                // The line type is taken over first, then the settings are copied into its line.
+                OuterLineType = (Item as Lane).OuterLineType;
                 OuterLine.CopyFrom((Item as Lane).OuterLine);
             }
         }
