@@ -1542,9 +1542,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			if (UserSignalCount < DefaultValue.Instance.Roads.UserSignals.Length)
 			{
 				UserSignal[] Samples = DefaultValue.Instance.Roads.UserSignals;
-				for (int i = 0; i < (DefaultValue.Instance.Roads.UserSignals.Length - UserSignalCount); ++i)
+				for (int i = UserSignalCount; i < Samples.Length; ++i)
 				{
-					UserSignals.Add(Samples[i]);
+					UserSignals.Add((UserSignal)Samples[i].Clone());
 				}
 			}
 			else if (UserSignals.Count > DefaultValue.Instance.Roads.UserSignals.Length)

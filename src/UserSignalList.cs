@@ -150,7 +150,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             // empty list this still fails on access.
             index = DefaultValues.DefaultValue.RangeCheck(index, 0, Count - 1);
             UserSignal OldItem = USList[index];
-            // The replacement item is not hooked to PropertyChanged and the old item stays hooked.
+            OldItem.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);
+            value.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
             USList[index] = value;
             UpdateUserSignalIndex();
             EmitNotifyCollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, OldItem, index));
@@ -179,12 +180,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
          }
          XMLReader.Read();
          DataContractSerializer Ser = new DataContractSerializer(typeof(UserSignal));
-         // Reads signals until the wrapper's end tag; items are added without the cap or handlers
-         // of Add.
+         // Reads signals until the wrapper's end tag; items are added without the cap of Add.
          while (XMLReader.NodeType != XmlNodeType.EndElement) {
             UserSignal Item = (UserSignal)Ser.ReadObject(XMLReader);
             // Skips whitespace so the loop condition sees the next element or the end tag.
             XMLReader.MoveToContent();
+            Item.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
             USList.Add(Item);
          }
          UpdateUserSignalIndex();
