@@ -231,12 +231,15 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         #endregion
 
         // Serialize the roads.
+        Directory.CreateDirectory(roadnetworkDirectory + "\\" + RoadsDirectory);
         foreach (Road road in NetworkToSerialze.Roads)
         {
-          // Road files are written in the order of the network; if one fails with an IOException,
-          // the earlier roads are already written and the network file already exists.
-          Road.SerializeRoad(road, roadnetworkDirectory + "\\" + RoadsDirectory + "\\" + road.Name + ".rd", AllowOverwrite);
-          road.IsModified = false;
+          // Road files are written in the order of the network; if one cannot be written, the
+          // earlier roads are already written and the network file already exists.
+          if (!Road.SerializeRoad(road, roadnetworkDirectory + "\\" + RoadsDirectory + "\\" + road.Name + ".rd", AllowOverwrite))
+          {
+            return false;
+          }
         }
         return true;
       }
