@@ -55,11 +55,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		private SplineVector m_StartParameter;
 
 		/// <summary>
-		/// Wrapper for start parameters displayed in the PropertyGrid.
-		/// </summary>
-		private RoadStartParameter m_RoadStartParameter;
-
-		/// <summary>
 		/// The current interpretation of all lines
 		/// </summary>
 		private LineInterpretationTypes m_LineInterpretation;
@@ -378,7 +373,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		{
 			get
 			{
-				return m_RoadStartParameter;
+				return new RoadStartParameter(m_StartParameter, Heights[0.0], LateralSlopes[0.0]);
 			}
 			set
 			{
@@ -765,17 +760,18 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				// Copy serialized members
 				Version = Rd.Version;
 				ApplyRules = Rd.ApplyRules;
-				RoadClosed = Rd.RoadClosed;
 				HeightInterpolation = Rd.HeightInterpolation;
 				StartParameter = new SplineVector(Rd.StartParameter);
 				LineInterpretation = Rd.LineInterpretation;
+				SurfaceCondition = (Surface)Rd.SurfaceCondition.Clone();
 
 				// Copy members without representation in the xml-document
 				RoadStartParameter.CopyFrom(Rd.RoadStartParameter);
 
 				// Copy reference line, lane- and environment sections and attributes
-				Maps.CopyFrom(Rd.Maps);
 				Segments.CopyFrom(Rd.Segments);
+				RoadClosed = Rd.RoadClosed;
+				Maps.CopyFrom(Rd.Maps);
 				LateralSlopes.CopyFrom(Rd.LateralSlopes);
 				Heights.CopyFrom(Rd.Heights);
 				EnvironmentSections.CopyFrom(Rd.EnvironmentSections);
@@ -1243,9 +1239,18 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 						else
 						{
 							// Add a XY until the end of the road has been reached.
-							ReferenceLineInRange.Add(Seg.AbsoluteXYCoordinates[i]);
+							ReferenceLineInRange.Add(Seg.AbsoluteXYCoordinates[i + 1]);
 						}
 					}
+				}
+			}
+
+			// The end of a segment is the start of the next one: keep each point once.
+			for (int i = ReferenceLineInRange.Count - 1; i > 0; i--)
+			{
+				if (ReferenceLineInRange[i].DistanceTo(ReferenceLineInRange[i - 1]) < DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
+				{
+					ReferenceLineInRange.RemoveAt(i);
 				}
 			}
 			return ReferenceLineInRange.ToArray();
@@ -1328,16 +1333,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 								int indexInHeightMap = 0;
 
 								// find the interested height at the current position from table map
-								double tempLength = heightMap.Length;
+								double tempLength = double.MaxValue;
 								for (int i = 0; i < heightMap.DoubleVectorS.Length; i++)
 								{
-									if (currPosition - (heightMap.DoubleVectorS[i] + heightMap.StartPoint.X) >= tempLength)
+									if (Math.Abs(currPosition - (heightMap.DoubleVectorS[i] + heightMap.StartPoint.X)) >= tempLength)
 									{
 										break;
 									}
 
 									// distance from the current road point to the height point in the height map is smaller
-									tempLength = currPosition - (heightMap.DoubleVectorS[i] + heightMap.StartPoint.X);
+									tempLength = Math.Abs(currPosition - (heightMap.DoubleVectorS[i] + heightMap.StartPoint.X));
 									indexInHeightMap = i;
 								}
 
@@ -1436,6 +1441,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			// save the last value when the loop ends and the road has been checked completely
 			if (currentHeightArea != null)
 			{
+				currentHeightArea.End = Length;
 				heightCheckResult.AddNegativeHeightArea(currentHeightArea);
 			}
 
@@ -1558,7 +1564,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			// Assign default values
 			ApplyRules = ApplyRulesTypes.Always;
-			m_RoadStartParameter = new RoadStartParameter(m_StartParameter, Heights[0.0], LateralSlopes[0.0]);
 			IsModified = false;
 
 			// Register event handlers
@@ -2018,6 +2023,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 						if (ValueItemBeforeEndS.S == -DeltaS)
 						{
 							ValueItemHandlerObj.Remove(ValueItemBeforeEndS.S);
+							ItemsAfterEndS.Remove(ValueItemBeforeEndS);
 						}
 						ShiftingValue = 0;
 					}
@@ -2265,6 +2271,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			// Calculate new Length for selected item
 			double NewLength = 0D;
+			H oLastInRange = oItemsInRange.Count > 0 ? oItemsInRange[oItemsInRange.Count - 1] : default(H);
 			if (DeltaS < 0)
 			{
 				// delete last item if it was empty to get a shorter list
@@ -2273,7 +2280,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					oBeforeEnd = default(H);
 				}
 
-				if (oLeft != default(H) && oBeforeEnd != default(H))
+				if (oLastInRange != default(H) && (oLastInRange.InternalFlags & AdditionalFlags.EndSection) != AdditionalFlags.EndSection && oLastInRange.S + oLastInRange.Length > EndS)
+				{
+					// A section starting inside the range but ending after it keeps its part after the range.
+					CorrespondingSection = oLastInRange;
+					NewLength = oLastInRange.S + oLastInRange.Length - EndS;
+					oItemsInRange.Remove(oLastInRange);
+				}
+				else if (oLeft != default(H) && oBeforeEnd != default(H))
 				{
 					// Change an item in the middle of SectionHandler.
 					CorrespondingSection = oLeft;
@@ -2358,7 +2372,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				}
 			}
 
-			// Update length of sections.
+			// Update length of sections; the left item then ends at the start of the range.
+			if (CorrespondingSection == oLastInRange && oLeft != default(H))
+			{
+				oLeft.Length = StartS - oLeft.S;
+			}
 			CorrespondingSection.Length = NewLength;
 		}
 
@@ -2373,21 +2391,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// <returns>Returns a linear extrapolation of the position between both the coordinates.</returns>
 		private SplineVector CalculateLinearEquation(SplineVector CoordinateBefore, SplineVector CoordinateAfter, double Scale)
 		{
-			// Calculate linear equation
-			// slope:
-			double m = (CoordinateAfter.Y - CoordinateBefore.Y) / (CoordinateAfter.X - CoordinateBefore.X);
-
-			// y - intercept:
-			double c = CoordinateBefore.Y - m * CoordinateBefore.X;
-
-			// the difference between both X-Values:
-			double deltaX = CoordinateAfter.X - CoordinateBefore.X;
-
-			// The corresponding X-value
-			double x = CoordinateBefore.X + Scale * deltaX;
+			// Interpolate X, Y and the tangent (across the shorter turn) between both coordinates.
+			double x = CoordinateBefore.X + Scale * (CoordinateAfter.X - CoordinateBefore.X);
+			double y = CoordinateBefore.Y + Scale * (CoordinateAfter.Y - CoordinateBefore.Y);
+			double tangent = CoordinateBefore.Tangent + Scale * CircleBasedSegment.RangeDegree(CoordinateAfter.Tangent - CoordinateBefore.Tangent);
 
 			// calculate both coordinates of corresponding position:
-			return new SplineVector(x, (x * m) + c, 0);
+			return new SplineVector(x, y, tangent);
 		}
 
 		/// <summary>
@@ -2497,7 +2507,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		private void ReactOnStartParameterChanged(Object Sender, PropertyChangedEventArgs Args)
 		{
 			m_Segments.StartParameter = new SplineVector(StartParameter);
-			m_RoadStartParameter = new RoadStartParameter(m_StartParameter, Heights[0.0], LateralSlopes[0.0]);
 			EmitPropertyChangedEvent(new PropertyChangedEventArgs("StartParameter"));
 			EmitPropertyChangedEvent(new PropertyChangedEventArgs("RoadStartParameter"));
 		}
