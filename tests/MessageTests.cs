@@ -1,0 +1,33 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using torneTec.ModelDesk.RoadGenerator.Data;
+using Xunit;
+
+namespace RoadGeneratorData.Tests
+{
+    public class MessageTests
+    {
+        [Fact]
+        public void FailingImportSubmitsItsMessagesAsAGroup()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mat");
+            var writer = new StringWriter();
+            var listener = new TextWriterTraceListener(writer);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                Assert.False(new Road().Heights.ImportMATFile(file));
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
+
+            string text = writer.ToString().Replace("\r", "");
+            int start = text.IndexOf("Importing Height from '" + file + "'.\n");
+            Assert.True(start >= 0 && start < text.IndexOf("\n    The file '" + file + "' could not be read or written.\n"));
+            Assert.Contains("\n    The import failed: ", text);
+        }
+    }
+}
