@@ -43,8 +43,7 @@ namespace RoadExample
             // Save as one XML file, and as a network file with one road file each in "roads".
             string XmlFile = Path.Combine(Folder, "network.xml");
             string NetworkFile = Path.Combine(Folder, "network.rdn");
-            // The output folder and its roads folder are created first; the saves write into them.
-            Directory.CreateDirectory(Path.Combine(Folder, "roads"));
+            Directory.CreateDirectory(Folder);
             if (!RoadNetwork.SerializeRoadNetworkInOneXMLFile(Network, XmlFile, true) || !RoadNetwork.SerializeRoadNetwork(Network, NetworkFile, "roads", true))
             {
                 Console.Error.WriteLine("Saving the road network failed.");

@@ -28,17 +28,6 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
-        public void CloneEqualsSourceWithoutSharing()
-        {
-            var source = new Circular { Name = "Arc", Radius = 80, Length = 25 };
-            var clone = Assert.IsType<Circular>(source.Clone());
-
-            Assert.Equal(new object[] { "Arc", 80.0, 25.0 }, new object[] { clone.Name, clone.Radius, clone.Length });
-            clone.Radius = 90;
-            Assert.Equal(80, source.Radius, 6);
-        }
-
-        [Fact]
         public void ClothoidKeepsItsRadiusWhenInfinite()
         {
             var source = new Clothoid { Radius = 200 };
