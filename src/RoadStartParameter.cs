@@ -129,7 +129,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         [HelpIDAttribute(528482367)]
         [SortOrder(8)]
         [Unit("m")]
-        [ReadOnly(true)]
         [LocalizedDescription("PointZDescription")]
         [LocalizedDisplayName("PointZ")]
         [LocalizedCategory("RoadStartParameterCategory")]
@@ -142,8 +141,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
             set
             {
-                // Z is read-only in the grid, but code can still set it. It writes straight into
-                // the shared Height object.
+                // Z writes straight into the shared Height object.
                 if (Math.Abs(value - m_H.H) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
                 {
                     m_H.H = value;
@@ -164,7 +162,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         [SortOrder(6)]
         [LocalizedDisplayName("RoadStartParameterLateralSlopeAngle")]
         [LocalizedDescription("RoadStartParameterLateralSlopeAngleDescription")]
-        [ReadOnly(true)]
         public double Q
         {
             get
