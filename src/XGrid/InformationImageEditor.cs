@@ -12,7 +12,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
     {
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            return UITypeEditorEditStyle.DropDown;
+            // The image properties are read-only; a grid offers an editor there only in the modal
+            // style. EditValue still shows the image in a dropdown.
+            return UITypeEditorEditStyle.Modal;
         }
 
         /// <summary>
