@@ -4,6 +4,9 @@ using torneTec.ModelDesk.RoadGenerator.Data;
 using torneTec.ModelDesk.RoadGenerator.Data.Properties;
 using Xunit;
 
+// Messages go to the process-wide Trace listeners and indentation, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RoadGeneratorData.Tests
 {
     public class RoadTests
