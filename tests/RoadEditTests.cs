@@ -7,7 +7,6 @@ using Xunit;
 
 namespace RoadGeneratorData.Tests
 {
-    [Collection("Profile")]
     public class RoadEditTests
     {
         private static Road StraightRoad(params double[] Lengths)

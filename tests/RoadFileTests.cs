@@ -7,7 +7,6 @@ using Xunit;
 
 namespace RoadGeneratorData.Tests
 {
-    [Collection("Profile")]
     public class RoadFileTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
