@@ -564,9 +564,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				{
 					if (Item != null)
 					{
-						// Items are inserted under their own keys; Insert rejects any whose key
+						// Items are inserted under a copy of their own keys, so a key that Insert
+						// moves is handed to the item as a new key; Insert rejects any whose key
 						// cannot be inserted.
-						Insert(Item.Key, Item);
+						Insert(Item.Key is ICloneable ? (K)((ICloneable)Item.Key).Clone() : Item.Key, Item);
 						// The selection event fires once after the loop, and only if any pasted
 						// item was selected.
 						NotifyChanges |= Item.IsSelected;

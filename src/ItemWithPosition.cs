@@ -144,11 +144,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 this.m_RequiredKey = NewKey;
             }
-            else
-            {
-                this.m_RequiredKey.X = this.Key.X;
-                this.m_RequiredKey.Y = this.Key.Y;
-            }
+
+            // The owner may have placed the item elsewhere than requested, or rejected the move.
+            this.m_RequiredKey.X = this.Key.X;
+            this.m_RequiredKey.Y = this.Key.Y;
 
             this.EnableEventHandlingForAllKeys();
 

@@ -54,6 +54,22 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
+        public void MapMovedOntoAMapOfItsTypeShowsWhereItLands()
+        {
+            var road = new Road();
+            road.Maps.Insert(new MapPoint(10, 0, typeof(TireMap)), new TireMap { Length = 6 });
+            var moved = new TireMap { Length = 4 };
+            road.Maps.Insert(new MapPoint(25, 0, typeof(TireMap)), moved);
+
+            moved.StartPoint = new Point(10, 0);
+
+            Assert.Same(moved, road.Maps[new MapPoint(16.5, 0, typeof(TireMap))]);
+            Assert.Equal(16.5, moved.StartPoint.X);
+            Assert.Equal(16.5, moved.StartPointForXGrid.X);
+            Assert.Equal(0, moved.StartPointForXGrid.Y);
+        }
+
+        [Fact]
         public void MapsInAreaOverlapTheRange()
         {
             var road = new Road();
