@@ -325,10 +325,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             // Export to MAT-structure
             MLStructure CurrentStructure = Export();
 
-            // Null is returned when there are no items. The export-started message has already
-            // been sent at this point, but no failure message follows.
-            if(CurrentStructure == null || FilePath == null)
+            // Null is returned when there are no items. The failure message closes the export group.
+            if(CurrentStructure == null || FilePath == null) {
+                Messages.MessageHandling.SubmitExportFailed(string.Empty);
 			    return false;
+            }
 
             // Add version info
             CurrentStructure["Version", 0] = new MLDouble(string.Empty, new double[1][] { new double[1] { 1.0 } });

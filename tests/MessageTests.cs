@@ -29,5 +29,15 @@ namespace RoadGeneratorData.Tests
             Assert.True(start >= 0 && start < text.IndexOf("\n    The file '" + file + "' could not be read or written.\n"));
             Assert.Contains("\n    The import failed: ", text);
         }
+
+        [Fact]
+        public void ExportWithoutFileNameClosesItsGroup()
+        {
+            int indent = Trace.IndentLevel;
+
+            Assert.False(new Road().Heights.ExportMATFile(null));
+
+            Assert.Equal(indent, Trace.IndentLevel);
+        }
     }
 }
