@@ -657,7 +657,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					ReferenceLineExporter.ReferenceLineExporter Exporter = new ReferenceLineExporter.ReferenceLineExporter(RoadToSerialze);
 					SerializeHelper.Serialize(FileName, Exporter);
 				}
-				catch (IOException)
+				catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
 				{
 					MessageManager.Instance.Submit(new DATA_REFERENCELINE_EXPORT_FAILED());
 				}
@@ -671,7 +671,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 				RoadToSerialze.WriteMATFile(FileName);
 			}
-			catch (IOException)
+			catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
 			{
 				MessageManager.Instance.Submit(new DATA_ROADVECTOR_EXPORT_FAILED());
 			}
@@ -2249,10 +2249,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				return;
 			}
 
+			// The section holding the change point is resized too, so the question names it.
+			List<H> oItemsAdapted = new List<H>(oItemsAfterEndS);
+			if (oLeft != default(H))
+			{
+				oItemsAdapted.Insert(0, oLeft);
+			}
+
 			// Check if the items shall be adjusted using the predefined rules or not.
 			if (typeof(H) == typeof(LaneSection) && CheckForRulesApply("LaneSection") == ApplyRulesTypes.Ask)
 			{
-				if (!AskForRulesToBeApplied<H, int>(oItemsInRange, oItemsAfterEndS, DeltaS, CategoryName))
+				if (!AskForRulesToBeApplied<H, int>(oItemsInRange, oItemsAdapted, DeltaS, CategoryName))
 				{
 					return;
 				}
@@ -2260,7 +2267,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			if (typeof(H) == typeof(EnvironmentSection) && CheckForRulesApply("ScenerySection") == ApplyRulesTypes.Ask)
 			{
-				if (!AskForRulesToBeApplied<H, int>(oItemsInRange, oItemsAfterEndS, DeltaS, CategoryName))
+				if (!AskForRulesToBeApplied<H, int>(oItemsInRange, oItemsAdapted, DeltaS, CategoryName))
 				{
 					return;
 				}

@@ -77,7 +77,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         return true;
       }
       // Will be raised if writeing is impossible (e.g. no write access for target path/file).
-      catch (IOException)
+      catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
       {
         MessageHandling.SubmitIOError(FileName);
         return false;
@@ -245,7 +245,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       }
 
       // Will be raised if writeing is impossible (e.g. no write access for target path/file).
-      catch (IOException)
+      catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
       {
         MessageHandling.SubmitIOError(RoadNetworkPath);
         return false;
@@ -338,6 +338,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                     try
                     {
                       Road road = Road.DeSerializeRoad(roadFileName);
+                      if (road == null)
+                      {
+                        throw new XmlException(roadFileName);
+                      }
                       network.Roads.Add(road);
 
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -20,16 +21,29 @@ namespace RoadGeneratorData.Tests
             return road;
         }
 
-        [Fact]
-        public void SectionsFollowReferenceLineChangesByTheProfileRules()
+        private static void WithRules(string Rules, Action Run)
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "RoadGenerator.ini"), "[Rules]\nHeight=1\nSurface=0\n");
+            File.WriteAllText(Path.Combine(folder, "RoadGenerator.ini"), "[Rules]\n" + Rules);
             string old = Environment.GetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR");
             try
             {
                 Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", folder);
+                Run();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void SectionsFollowReferenceLineChangesByTheProfileRules()
+        {
+            WithRules("Height=1\nSurface=0\n", () =>
+            {
                 var road = StraightRoad(100);
                 road.Heights.Insert(60, new Height { H = 3 });
                 road.Maps.Insert(new MapPoint(60, 0, typeof(FrictionMap)), new FrictionMap());
@@ -39,12 +53,47 @@ namespace RoadGeneratorData.Tests
                 Assert.Equal(3, road.Heights[60.0].H);
                 Assert.NotNull(road.Maps[new MapPoint(90, 0, typeof(FrictionMap))]);
                 Assert.Equal(130, road.LaneSections[0].Length, 6);
-            }
-            finally
+            });
+        }
+
+        [Theory]
+        [InlineData(DialogResult.Yes, 120)]
+        [InlineData(DialogResult.No, 100)]
+        public void AskRuleNamesTheSectionHoldingTheChangePoint(DialogResult Answer, double Length)
+        {
+            var questions = new StringWriter();
+            var listener = new TextWriterTraceListener(questions);
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
             {
-                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
-                Directory.Delete(folder, true);
-            }
+                foreach (Form box in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    box.DialogResult = Answer;
+                }
+            };
+            var road = new Road();
+            WithRules("LaneSection=2\nScenerySection=2\n", () =>
+            {
+                Trace.Listeners.Add(listener);
+                timer.Start();
+                try
+                {
+                    road.Segments[0].Length = 120;
+                }
+                finally
+                {
+                    timer.Stop();
+                    Trace.Listeners.Remove(listener);
+                }
+            });
+
+            string text = questions.ToString().Replace("\r", "");
+            Assert.Contains("Adapt the Lane section?\nMoved:\nName: Lane section 1   |   S: 0m   |   Length: 100m", text);
+            Assert.Contains("Adapt the Environment section?\nMoved:\nName: Environment section 1   |   S: 0m   |   Length: 100m", text);
+            Assert.Equal(Length, road.LaneSections[0].Length, 6);
+            Assert.Equal(Length, road.LaneSections[1].S, 6);
+            Assert.Equal(120 - Length, road.LaneSections[1].Length, 6);
+            Assert.Equal(Length, road.EnvironmentSections[0].Length, 6);
         }
 
         [Fact]

@@ -88,5 +88,29 @@ namespace RoadGeneratorData.Tests
             }
             Assert.Contains("<", File.ReadAllText(Path.Combine(m_Dir, "ref.ref")));
         }
+
+        [Fact]
+        public void ExportsBesideTheRoadFileThatCannotBeWrittenAreReported()
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "RoadGenerator.ini"), "[Options]\nGenerateReferenceLine=1\n");
+            Directory.CreateDirectory(Path.Combine(m_Dir, "x.ref"));
+            Directory.CreateDirectory(Path.Combine(m_Dir, "x.mat"));
+            string old = Environment.GetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR");
+            Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", m_Dir);
+            var messages = new StringWriter();
+            var listener = new TextWriterTraceListener(messages);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                Assert.True(Road.SerializeRoad(new Road(), Path.Combine(m_Dir, "x.rd"), true));
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
+            }
+            Assert.Contains("The reference line file could not be written.", messages.ToString());
+            Assert.Contains("The road vector MAT-file could not be written.", messages.ToString());
+        }
     }
 }

@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -44,6 +47,49 @@ namespace RoadGeneratorData.Tests
                 Directory.CreateDirectory(Path.Combine(folder, "Roads", "Second.rd"));
                 network.AddRoad(new Road("Second"));
                 Assert.False(RoadNetwork.SerializeRoadNetwork(network, file, "Roads", true));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void NetworkSavesToAFolderPathReportTheIOError()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            var network = new RoadNetwork(new Road("First"));
+            var messages = new StringWriter();
+            var listener = new TextWriterTraceListener(messages);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                Assert.False(RoadNetwork.SerializeRoadNetworkInOneXMLFile(network, folder, true));
+                Assert.False(RoadNetwork.SerializeRoadNetwork(network, folder, "roads", true));
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+                Directory.Delete(folder, true);
+            }
+            Assert.Equal(2, messages.ToString().Split('\n').Count(line => line == "The file '" + folder + "' could not be read or written."));
+        }
+
+        [Fact]
+        public void NetworkWithAnUnreadableRoadFileRaisesXmlException()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "net.rdn");
+            var network = new RoadNetwork(new Road("First"));
+            network.AddRoad(new Road("Second"));
+            try
+            {
+                Assert.True(RoadNetwork.SerializeRoadNetwork(network, file, "Roads", false));
+                File.WriteAllText(Path.Combine(folder, "Roads", "Second.rd"), "<Road>no road</Road>");
+
+                Assert.Throws<XmlException>(() => RoadNetwork.DeSerializeRoadNetwork(file));
             }
             finally
             {
