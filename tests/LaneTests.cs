@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.IO;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -25,18 +23,8 @@ namespace RoadGeneratorData.Tests
             Assert.True(section.Lanes.Insert(2, new Lane()));
             section.Lanes[2].OuterLineType = LineTypes.DoubleSolid;
 
-            var log = new StringWriter();
-            var listener = new TextWriterTraceListener(log);
-            Trace.Listeners.Add(listener);
-            try
-            {
-                Assert.False(section.Lanes.Insert(-3, new Lane()));
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-            Assert.Contains("maximum number of lanes", log.ToString());
+            string log = TestSupport.CaptureTrace(() => Assert.False(section.Lanes.Insert(-3, new Lane())));
+            Assert.Contains("maximum number of lanes", log);
 
             double lines = section.CenterLane.LeftLine.WidthOfLine + section.CenterLane.RightLine.WidthOfLine;
             for (int key = -2; key <= 2; key++)

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using torneTec.CSMatIO.Io;
@@ -55,24 +54,17 @@ namespace RoadGeneratorData.Tests
         [Fact]
         public void BadHeightFilesAreRefusedWithMessage()
         {
-            var messages = new StringWriter();
-            var listener = new TextWriterTraceListener(messages);
-            Trace.Listeners.Add(listener);
-            try
+            string messages = TestSupport.CaptureTrace(() =>
             {
                 var road = new Road();
                 Assert.False(Import(road, new double[] { 5, 10 }, new double[] { 1, 2 }));
                 Assert.False(Import(road, new double[] { 0, 10, 10 }, new double[] { 1, 2, 3 }));
                 Assert.False(Import(road, new double[] { 0, 10, 20 }, new double[] { 1, 2 }));
                 Assert.Equal(new[] { 0.0 }, road.Heights.GetAllItems().Select(x => x.S));
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-            Assert.Contains(Resources.ImportValueItemsMissingS0, messages.ToString());
-            Assert.Contains(Resources.ImportValueItemsDuplicateS, messages.ToString());
-            Assert.Contains(Resources.ImportValueItemsDifferentStartAndValueLength, messages.ToString());
+            });
+            Assert.Contains(Resources.ImportValueItemsMissingS0, messages);
+            Assert.Contains(Resources.ImportValueItemsDuplicateS, messages);
+            Assert.Contains(Resources.ImportValueItemsDifferentStartAndValueLength, messages);
         }
 
         private bool Import(Road Road, double[] S, double[] V)

@@ -12,19 +12,7 @@ namespace RoadGeneratorData.Tests
         public void FailingImportSubmitsItsMessagesAsAGroup()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mat");
-            var writer = new StringWriter();
-            var listener = new TextWriterTraceListener(writer);
-            Trace.Listeners.Add(listener);
-            try
-            {
-                Assert.False(new Road().Heights.ImportMATFile(file));
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-
-            string text = writer.ToString().Replace("\r", "");
+            string text = TestSupport.CaptureTrace(() => Assert.False(new Road().Heights.ImportMATFile(file)));
             int start = text.IndexOf("Importing Height from '" + file + "'.\n");
             Assert.True(start >= 0 && start < text.IndexOf("\n    The file '" + file + "' could not be read or written.\n"));
             Assert.Contains("\n    The import failed: ", text);

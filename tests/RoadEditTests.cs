@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -21,28 +20,10 @@ namespace RoadGeneratorData.Tests
             return road;
         }
 
-        private static void WithRules(string Rules, Action Run)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "RoadGenerator.ini"), "[Rules]\n" + Rules);
-            string old = Environment.GetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR");
-            try
-            {
-                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", folder);
-                Run();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
-                Directory.Delete(folder, true);
-            }
-        }
-
         [Fact]
         public void SectionsFollowReferenceLineChangesByTheProfileRules()
         {
-            WithRules("Height=1\nSurface=0\n", () =>
+            TestSupport.WithProfile("[Rules]\nHeight=1\nSurface=0\n", () =>
             {
                 var road = StraightRoad(100);
                 road.Heights.Insert(60, new Height { H = 3 });
@@ -61,8 +42,6 @@ namespace RoadGeneratorData.Tests
         [InlineData(DialogResult.No, 100)]
         public void AskRuleNamesTheSectionHoldingTheChangePoint(DialogResult Answer, double Length)
         {
-            var questions = new StringWriter();
-            var listener = new TextWriterTraceListener(questions);
             var timer = new Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
@@ -72,22 +51,20 @@ namespace RoadGeneratorData.Tests
                 }
             };
             var road = new Road();
-            WithRules("LaneSection=2\nScenerySection=2\n", () =>
+            string text = null;
+            TestSupport.WithProfile("[Rules]\nLaneSection=2\nScenerySection=2\n", () =>
             {
-                Trace.Listeners.Add(listener);
                 timer.Start();
                 try
                 {
-                    road.Segments[0].Length = 120;
+                    text = TestSupport.CaptureTrace(() => road.Segments[0].Length = 120);
                 }
                 finally
                 {
                     timer.Stop();
-                    Trace.Listeners.Remove(listener);
                 }
             });
 
-            string text = questions.ToString().Replace("\r", "");
             Assert.Contains("Adapt the Lane section?\nMoved:\nName: Lane section 1   |   S: 0m   |   Length: 100m", text);
             Assert.Contains("Adapt the Environment section?\nMoved:\nName: Environment section 1   |   S: 0m   |   Length: 100m", text);
             Assert.Equal(Length, road.LaneSections[0].Length, 6);
@@ -129,19 +106,9 @@ namespace RoadGeneratorData.Tests
             var road = StraightRoad(30, 100);
             road.Heights.Insert(30, new Height { H = 5 });
             road.Heights.Insert(80, new Height { H = 7 });
-            var writer = new StringWriter();
-            var listener = new TextWriterTraceListener(writer);
-            Trace.Listeners.Add(listener);
-            try
-            {
-                road.Segments.Remove(0);
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
+            string messages = TestSupport.CaptureTrace(() => road.Segments.Remove(0));
 
-            Assert.DoesNotContain("The item at 30 could not be moved", writer.ToString());
+            Assert.DoesNotContain("The item at 30 could not be moved", messages);
             Assert.Equal(5, road.Heights[0.0].H);
             Assert.Equal(7, road.Heights[50.0].H);
         }

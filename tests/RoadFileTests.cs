@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using torneTec.ModelDesk.RoadGenerator.Data;
@@ -9,6 +8,8 @@ namespace RoadGeneratorData.Tests
 {
     public class RoadFileTests : IDisposable
     {
+        private const string ReferenceLineOption = "[Options]\nGenerateReferenceLine=1\n";
+
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
         public RoadFileTests() { Directory.CreateDirectory(m_Dir); }
@@ -56,61 +57,33 @@ namespace RoadGeneratorData.Tests
         {
             string file = Path.Combine(m_Dir, "bad.rd");
             File.WriteAllText(file, "<Road>no road</Road>");
-            var messages = new StringWriter();
-            var listener = new TextWriterTraceListener(messages);
-            Trace.Listeners.Add(listener);
-            try
+            string messages = TestSupport.CaptureTrace(() =>
             {
                 Assert.Null(Road.DeSerializeRoad(file));
                 Assert.False(Road.IsRoadValid(file));
                 Assert.Null(Road.DeSerializeRoad(Path.Combine(m_Dir, "missing.rd")));
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-            Assert.Contains("The file '" + file + "' is not a valid XML file", messages.ToString());
+            });
+            Assert.Contains("The file '" + file + "' is not a valid XML file", messages);
         }
 
         [Fact]
         public void ProfileOptionWritesReferenceLineFile()
         {
-            File.WriteAllText(Path.Combine(m_Dir, "RoadGenerator.ini"), "[Options]\nGenerateReferenceLine=1\n");
-            string old = Environment.GetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR");
-            Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", m_Dir);
-            try
-            {
-                Assert.True(Road.SerializeRoad(new Road("Ref"), Path.Combine(m_Dir, "ref.rd"), false));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
-            }
+            TestSupport.WithProfile(ReferenceLineOption,
+                () => Assert.True(Road.SerializeRoad(new Road("Ref"), Path.Combine(m_Dir, "ref.rd"), false)));
             Assert.Contains("<", File.ReadAllText(Path.Combine(m_Dir, "ref.ref")));
         }
 
         [Fact]
         public void ExportsBesideTheRoadFileThatCannotBeWrittenAreReported()
         {
-            File.WriteAllText(Path.Combine(m_Dir, "RoadGenerator.ini"), "[Options]\nGenerateReferenceLine=1\n");
             Directory.CreateDirectory(Path.Combine(m_Dir, "x.ref"));
             Directory.CreateDirectory(Path.Combine(m_Dir, "x.mat"));
-            string old = Environment.GetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR");
-            Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", m_Dir);
-            var messages = new StringWriter();
-            var listener = new TextWriterTraceListener(messages);
-            Trace.Listeners.Add(listener);
-            try
-            {
-                Assert.True(Road.SerializeRoad(new Road(), Path.Combine(m_Dir, "x.rd"), true));
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-                Environment.SetEnvironmentVariable("ROADGENERATOR_PROFILE_DIR", old);
-            }
-            Assert.Contains("The reference line file could not be written.", messages.ToString());
-            Assert.Contains("The road vector MAT-file could not be written.", messages.ToString());
+            string messages = null;
+            TestSupport.WithProfile(ReferenceLineOption, () => messages = TestSupport.CaptureTrace(
+                () => Assert.True(Road.SerializeRoad(new Road(), Path.Combine(m_Dir, "x.rd"), true))));
+            Assert.Contains("The reference line file could not be written.", messages);
+            Assert.Contains("The road vector MAT-file could not be written.", messages);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -60,20 +59,20 @@ namespace RoadGeneratorData.Tests
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
             var network = new RoadNetwork(new Road("First"));
-            var messages = new StringWriter();
-            var listener = new TextWriterTraceListener(messages);
-            Trace.Listeners.Add(listener);
+            string messages;
             try
             {
-                Assert.False(RoadNetwork.SerializeRoadNetworkInOneXMLFile(network, folder, true));
-                Assert.False(RoadNetwork.SerializeRoadNetwork(network, folder, "roads", true));
+                messages = TestSupport.CaptureTrace(() =>
+                {
+                    Assert.False(RoadNetwork.SerializeRoadNetworkInOneXMLFile(network, folder, true));
+                    Assert.False(RoadNetwork.SerializeRoadNetwork(network, folder, "roads", true));
+                });
             }
             finally
             {
-                Trace.Listeners.Remove(listener);
                 Directory.Delete(folder, true);
             }
-            Assert.Equal(2, messages.ToString().Split('\n').Count(line => line == "The file '" + folder + "' could not be read or written."));
+            Assert.Equal(2, messages.Split('\n').Count(line => line == "The file '" + folder + "' could not be read or written."));
         }
 
         [Fact]
