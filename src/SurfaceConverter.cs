@@ -7,8 +7,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
   {
     public override bool CanConvertTo(ITypeDescriptorContext Context, Type DestinationType)
     {
-      // The converter claims conversion to Surface, but ConvertTo only handles strings and passes
-      // every other target type to the base class.
+      // The converter claims conversion to Surface; ConvertTo returns a Surface as it is, handles
+      // strings and passes every other target type to the base class.
       if (DestinationType == typeof(Surface))
       {
         return true;
@@ -31,7 +31,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
         var TmpSurface = Value as Surface;
         // Friction shows at most two decimals, e.g. 0.8 becomes "0.8" and 0.125 becomes "0.13".
-        return string.Format("{0:0.##}", TmpSurface.Friction) + separator + TmpSurface.TireParameter;
+        return string.Format(Culture, "{0:0.##}", TmpSurface.Friction) + separator + TmpSurface.TireParameter;
+      }
+      if (DestinationType == typeof(Surface) && Value is Surface)
+      {
+        return Value;
       }
       return base.ConvertTo(Context, Culture, Value, DestinationType);
     }

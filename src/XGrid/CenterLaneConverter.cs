@@ -16,8 +16,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
         /// <param name="DestinationType">Type</param>
         /// <returns>True if successful convertable, otherwise false.</returns>
         public override bool CanConvertTo(ITypeDescriptorContext Context, Type DestinationType) {
-            // This tells the grid the converter targets CenterLane. String output itself is
-            // handled by the base check and ConvertTo.
+            // This tells the grid the converter targets CenterLane; ConvertTo returns such a value as
+            // it is. String output itself is handled by the base check and ConvertTo.
             if(DestinationType == typeof(CenterLane)) {
                 return true;
             }
@@ -50,9 +50,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
                 // each followed by the separator, trailing one included. For example: "3.5m,
                 // Solid, 0.12m, Dashed, 0.12m, ". Null lines throw.
                 return
-                    Lane.Width + Unit + ListSeparator + 
-                    Lane.LeftLine.LineType.ToString() + ListSeparator + Lane.LeftLine.WidthOfLine + Unit + ListSeparator +
-                    Lane.RightLine.LineType.ToString() + ListSeparator + Lane.RightLine.WidthOfLine + Unit + ListSeparator;
+                    Lane.Width.ToString(Culture) + Unit + ListSeparator + 
+                    Lane.LeftLine.LineType.ToString() + ListSeparator + Lane.LeftLine.WidthOfLine.ToString(Culture) + Unit + ListSeparator +
+                    Lane.RightLine.LineType.ToString() + ListSeparator + Lane.RightLine.WidthOfLine.ToString(Culture) + Unit + ListSeparator;
+            }
+            if((DestinationType == typeof(CenterLane)) && (Value is CenterLane)) {
+                return Value;
             }
 
             return base.ConvertTo(Context, Culture, Value, DestinationType);

@@ -8,7 +8,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
    /// </summary>
    public class InformationImageConverter : TypeConverter {
       public override bool CanConvertTo(ITypeDescriptorContext Context, Type DestinationType) {
-         // Also claims conversion to InformationImage, while ConvertTo only handles strings.
+         // Also claims conversion to InformationImage, which ConvertTo returns as it is.
          if (DestinationType == typeof(InformationImage)) {
             return true;
          }
@@ -19,6 +19,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
          if (DestinationType == typeof(string) && Value is InformationImage) {
             // Every image shows the same localized text in the grid instead of its own contents.
             return Properties.Resources.InformationImageDropDownText;
+         }
+         if (DestinationType == typeof(InformationImage) && Value is InformationImage) {
+            return Value;
          }
          return base.ConvertTo(Context, Culture, Value, DestinationType);
       }

@@ -28,8 +28,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
             {
                 if (value is InformationImage)
                 {
-                    var viewer = new ImageViewer((value as InformationImage).Image);
-                    editService.DropDownControl(viewer);
+                    using (var viewer = new ImageViewer((value as InformationImage).Image))
+                        editService.DropDownControl(viewer);
                 }
             }
             return base.EditValue(context, provider, value);

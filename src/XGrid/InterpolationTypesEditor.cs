@@ -38,11 +38,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
       {
         if (value is InterpolationTypes)
         {
-          InterpolationTypesUC selecteditem = new InterpolationTypesUC((InterpolationTypes)value, editorService);
-          // DropDownControl blocks until the dropdown closes, so CurrentType holds the user's
-          // choice here.
-          editorService.DropDownControl(selecteditem);
-          return selecteditem.CurrentType;
+          using (InterpolationTypesUC selecteditem = new InterpolationTypesUC((InterpolationTypes)value, editorService))
+          {
+            // DropDownControl blocks until the dropdown closes, so CurrentType holds the user's
+            // choice here.
+            editorService.DropDownControl(selecteditem);
+            return selecteditem.CurrentType;
+          }
         }
       }
 

@@ -23,9 +23,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
             {
                 if (value is LineInterpretationTypes)
                 {
-                    LineInterpretationTypeUC MyDropDownControl = new LineInterpretationTypeUC((LineInterpretationTypes)value, editService);
-                    editService.DropDownControl(MyDropDownControl);
-                    return MyDropDownControl.CurrentType;
+                    using (LineInterpretationTypeUC MyDropDownControl = new LineInterpretationTypeUC((LineInterpretationTypes)value, editService))
+                    {
+                        editService.DropDownControl(MyDropDownControl);
+                        return MyDropDownControl.CurrentType;
+                    }
                 }
             }
             // Reached when no editor service is available or the value has a different type. The

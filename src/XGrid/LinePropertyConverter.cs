@@ -10,8 +10,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
     {
         public override bool CanConvertTo(ITypeDescriptorContext Context, Type DestinationType)
         {
-            // This only reports that LineProperty can be a target. ConvertTo itself handles only
-            // string as a target and passes everything else to the base.
+            // This reports that LineProperty can be a target; ConvertTo returns such a value as it is,
+            // handles string as a target and passes everything else to the base.
             if (DestinationType == typeof(LineProperty))
             {
                 return true;
@@ -56,8 +56,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                         case LineTypes.Dash:
 
                             BrokenLineProperty MP4 = Value as BrokenLineProperty;
-                            description += String.Format("{0:0.##}", MP4.Width) + unit + separator +
-                                String.Format("{0:0.##}", MP4.Length) + unit + separator +
+                            description += String.Format(Culture, "{0:0.##}", MP4.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", MP4.Length) + unit + separator +
                                 MP4.LineDistanceRatio + separator +
                                 MP4.LineColor;
 
@@ -66,7 +66,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                         case LineTypes.Race:
 
                             SimpleLineProperty MP1 = Value as SimpleLineProperty;
-                            description += String.Format("{0:0.##}", MP1.Width) + unit + separator +
+                            description += String.Format(Culture, "{0:0.##}", MP1.Width) + unit + separator +
                                 MP1.LineColor;
 
                             break;
@@ -74,8 +74,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                         case LineTypes.DashSolid:
 
                             ComplexBrokenLineProperty MP7 = Value as ComplexBrokenLineProperty;
-                            description += String.Format("{0:0.##}", MP7.Width) + unit + separator +
-                                String.Format("{0:0.##}", MP7.Length) + unit + separator +
+                            description += String.Format(Culture, "{0:0.##}", MP7.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", MP7.Length) + unit + separator +
                                 MP7.LineDistanceRatio + separator +
                                 MP7.LineColor;
 
@@ -88,8 +88,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                             // outer broken line. The width and color come from the solid line.
                             BrokenLineProperty innerProperty3 = MP5.AdditionalOuterLine as BrokenLineProperty;
 
-                            description += String.Format("{0:0.##}", MP5.Width) + unit + separator +
-                                String.Format("{0:0.##}", innerProperty3.Length) + unit + separator +
+                            description += String.Format(Culture, "{0:0.##}", MP5.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", innerProperty3.Length) + unit + separator +
                                 innerProperty3.LineDistanceRatio + separator +
                                 MP5.LineColor;
 
@@ -98,7 +98,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                         case LineTypes.DoubleSolid:
 
                             ComplexSolidLineProperty MP6 = Value as ComplexSolidLineProperty;
-                            description += String.Format("{0:0.##}", MP6.Width) + unit + separator +
+                            description += String.Format(Culture, "{0:0.##}", MP6.Width) + unit + separator +
                                 MP6.LineColor;
 
                             break;
@@ -106,8 +106,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                         case LineTypes.DoubleDash:
 
                             ComplexBrokenLineProperty MP8 = Value as ComplexBrokenLineProperty;
-                            description += String.Format("{0:0.##}", MP8.Width) + unit + separator +
-                                String.Format("{0:0.##}", MP8.Length) + unit + separator +
+                            description += String.Format(Culture, "{0:0.##}", MP8.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", MP8.Length) + unit + separator +
                                 MP8.LineDistanceRatio + separator +
                                 MP8.LineColor;
 
@@ -117,6 +117,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
 
                     return description;
                 }
+            }
+            else if (DestinationType == typeof(LineProperty) && Value is LineProperty)
+            {
+                return Value;
             }
 
             return base.ConvertTo(Context, Culture, Value, DestinationType);

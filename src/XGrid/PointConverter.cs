@@ -42,8 +42,10 @@ DestinationType)
 
                 // Up to two decimals, trailing zeros dropped: with a comma separator (1.5, 2)
                 // gives "1.5m, 2m".
-                return string.Format("{0:0.##}",p.X) + "m" + separator + string.Format("{0:0.##}",p.Y) + "m";
+                return string.Format(Culture, "{0:0.##}",p.X) + "m" + separator + string.Format(Culture, "{0:0.##}",p.Y) + "m";
             }
+            else if (DestinationType == typeof(Point) && Value is Point)
+                return Value;
             else
                 return base.ConvertTo(Context, Culture, Value, DestinationType);
         }

@@ -20,8 +20,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
 
         public override bool CanConvertTo(ITypeDescriptorContext Context, Type DestinationType)
         {
-            // Claims conversion to RoadStartParameter itself; ConvertTo handles only strings and
-            // passes other targets to the base converter.
+            // Claims conversion to RoadStartParameter itself; ConvertTo returns such a value as it
+            // is, handles strings and passes other targets to the base converter.
             if (DestinationType == typeof(RoadStartParameter))
             {
                 return true;
@@ -45,14 +45,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                 String localizedListSep = Culture.TextInfo.ListSeparator + " ";
                 // convert the RoadStartParameter object to the comma separated string
                 RoadStartParameter roadStart = Value as RoadStartParameter;
-                // The numbers are formatted with the thread's current culture, not the given one;
-                // only the separator follows it, e.g. "1.5m, 2m, 0m, 90°, 0°" under an English
-                // culture.
-                return String.Format("{0:0.##}", roadStart.X)+"m" + localizedListSep +
-                 String.Format("{0:0.##}", roadStart.Y) + "m" + localizedListSep +
-                 String.Format("{0:0.##}", roadStart.Z) + "m" + localizedListSep +
-                 String.Format("{0:0.##}", roadStart.Angle) + "°" + localizedListSep +
-                 String.Format("{0:0.##}", roadStart.Q) + "°";
+                // The numbers and the separator follow the given culture, e.g. "1.5m, 2m, 0m, 90°, 0°"
+                // under an English culture.
+                return String.Format(Culture, "{0:0.##}", roadStart.X)+"m" + localizedListSep +
+                 String.Format(Culture, "{0:0.##}", roadStart.Y) + "m" + localizedListSep +
+                 String.Format(Culture, "{0:0.##}", roadStart.Z) + "m" + localizedListSep +
+                 String.Format(Culture, "{0:0.##}", roadStart.Angle) + "°" + localizedListSep +
+                 String.Format(Culture, "{0:0.##}", roadStart.Q) + "°";
+            }
+            if (DestinationType == typeof(RoadStartParameter) && Value is RoadStartParameter)
+            {
+                return Value;
             }
 
             return base.ConvertTo(Context, Culture, Value, DestinationType);

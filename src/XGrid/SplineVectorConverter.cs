@@ -16,8 +16,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
         /// <param name="DestinationType">Type</param>
         /// <returns>True if successful convertable, otherwise false.</returns>
         public override bool CanConvertTo(ITypeDescriptorContext Context, Type DestinationType) {
-            // This tells the grid the converter targets SplineVector. String output itself is
-            // handled by the base check and ConvertTo.
+            // This tells the grid the converter targets SplineVector; ConvertTo returns such a value
+            // as it is. String output itself is handled by the base check and ConvertTo.
             if(DestinationType == typeof(SplineVector)) {
                 return true;
             }
@@ -39,14 +39,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
                     Culture = CultureInfo.CurrentCulture; // set culture
                 }
 
-                // The list separator follows the culture, but the numbers are formatted with the
-                // current culture rather than the given one.
+                // The list separator and the numbers both follow the given culture.
                 string ListSeparator = (Culture.TextInfo.ListSeparator + " ");
                 SplineVector Vec = (Value as SplineVector);
 
                 // "0.##" rounds to at most two decimals and drops trailing zeros. For example, X
                 // 12.345, Y 3.1 and tangent 90 give "12.35m, 3.1m, 90°".
-                return string.Format("{0:0.##}", Vec.X) + "m" + ListSeparator + string.Format("{0:0.##}", Vec.Y) + "m" + ListSeparator + string.Format("{0:0.##}", Vec.Tangent) + "°";
+                return string.Format(Culture, "{0:0.##}", Vec.X) + "m" + ListSeparator + string.Format(Culture, "{0:0.##}", Vec.Y) + "m" + ListSeparator + string.Format(Culture, "{0:0.##}", Vec.Tangent) + "°";
+            }
+            if((DestinationType == typeof(SplineVector)) && (Value is SplineVector)) {
+                return Value;
             }
 
             return base.ConvertTo(Context, Culture, Value, DestinationType);
