@@ -608,6 +608,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			// Lanes after loading.
 			LanesList = new LanesList(Lanes);
 
+			// On loading, the CenterLane setter has already hooked the loaded lane, so it is
+			// unhooked first to keep one subscription.
+			CenterLane.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(EmitPropertyChangedEvent);
 			CenterLane.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(EmitPropertyChangedEvent);
 			Lanes.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(Lanes_PropertyChanged);
 		}

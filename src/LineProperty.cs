@@ -540,13 +540,15 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             
         }
         /// <summary>
-        /// Rewires event forwarding after deserialization, because events are not serialized. For
-        /// SolidDash the length and ratio fields are read back from the broken outer line, which
-        /// holds the deserialized values.
+        /// Rewires event forwarding after deserialization, because events are not serialized; the
+        /// AdditionalOuterLine setter may already have hooked the loaded line, so it is unhooked
+        /// first. For SolidDash the length and ratio fields are read back from the broken outer
+        /// line, which holds the deserialized values.
         /// </summary>
         [OnDeserialized]
         void PrepareComplexSolidLineProperty(StreamingContext c)
         {
+            m_AdditionalOuterLine.PropertyChanged -= EmitPropertyChangedEvent;
             m_AdditionalOuterLine.PropertyChanged += EmitPropertyChangedEvent;
 
             if(this.Type == LineTypes.SolidDash )

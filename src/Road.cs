@@ -1566,7 +1566,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			ApplyRules = ApplyRulesTypes.Always;
 			IsModified = false;
 
-			// Register event handlers
+			// Register event handlers; on loading, the SurfaceCondition and StartParameter setters
+			// have already hooked the loaded objects, so they are unhooked first.
+			m_SurfaceCondition.PropertyChanged -= ReactOnSurfaceChanged;
+			m_StartParameter.PropertyChanged -= ReactOnStartParameterChanged;
 			m_SurfaceCondition.PropertyChanged += ReactOnSurfaceChanged;
 			m_StartParameter.PropertyChanged += ReactOnStartParameterChanged;
 			m_UserSignals.PropertyChanged += UserSignals_PropertyChanged;

@@ -258,7 +258,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             m_LeftLineType = m_LeftLine.Type;
             m_RightLineType = m_RightLine.Type;
 
-            //enable change detetcion mechanism
+            //enable change detetcion mechanism; on loading, the line setters have already hooked
+            //the loaded lines, so they are unhooked first to keep one subscription
+            m_LeftLine.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);
+            m_RightLine.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);
             m_LeftLine.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
             m_RightLine.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
         }
@@ -412,7 +415,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             // The type is rebuilt from the deserialized line rather than stored.
             m_OuterLineType = m_OuterLine.Type;            
 
-            //enable change detetcion mechanism
+            //enable change detetcion mechanism; on loading, the OuterLine setter has already
+            //hooked the loaded line, so it is unhooked first to keep one subscription
+            m_OuterLine.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);
             m_OuterLine.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
         }
     }

@@ -53,6 +53,23 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
+        public void LoadedLaneSectionForwardsEachChangeOnce()
+        {
+            var road = new Road("Lanes");
+            road.LaneSections[0].Lanes.Insert(1, new Lane());
+            string file = Path.Combine(m_Dir, "lanes.rd");
+            Assert.True(Road.SerializeRoad(road, file, false));
+            LaneSection section = Road.DeSerializeRoad(file).LaneSections[0];
+            int changes = 0;
+            section.PropertyChanged += (s, e) => changes++;
+
+            section.CenterLane.Width = 5;
+            ((SimpleLineProperty)section.CenterLane.LeftLine).Width = 0.3;
+            ((SimpleLineProperty)section.Lanes[1].OuterLine).Width = 0.3;
+            Assert.Equal(3, changes);
+        }
+
+        [Fact]
         public void BadRoadFileGivesNullAndMessage()
         {
             string file = Path.Combine(m_Dir, "bad.rd");
