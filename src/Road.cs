@@ -619,9 +619,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					RoadToSerialze.Name = Path.GetFileNameWithoutExtension(RoadPath);
 				}
 
-				// delete file before writing something to it
+				// write beside the file first and replace it only then, so a failed write keeps it
+				string TempPath = RoadPath + ".tmp";
+				SerializeHelper.Serialize(TempPath, RoadToSerialze);
 				File.Delete(RoadPath);
-				SerializeHelper.Serialize(RoadPath, RoadToSerialze);
+				File.Move(TempPath, RoadPath);
 
 				// now everything has been serialized
 				RoadToSerialze.IsModified = false;

@@ -53,6 +53,17 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
+        public void FailedSaveKeepsThePreviousRoadFile()
+        {
+            string file = Path.Combine(m_Dir, "kept.rd");
+            var road = new Road("Kept");
+            Assert.True(Road.SerializeRoad(road, file, false));
+            road.Description = "page\fbreak";
+            Assert.False(Road.SerializeRoad(road, file, true));
+            Assert.Equal("Kept", Road.DeSerializeRoad(file).Name);
+        }
+
+        [Fact]
         public void LoadedLaneSectionForwardsEachChangeOnce()
         {
             var road = new Road("Lanes");
