@@ -173,9 +173,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
          if (XMLReader == null) {
             throw new ArgumentNullException("XMLReader must not be null");
          }
-         // An empty wrapper element has no end tag, so reading on would consume the next sibling.
+         // An empty wrapper element has no end tag, so one read moves past it.
          bool WasEmpty = XMLReader.IsEmptyElement;
          if (WasEmpty) {
+            XMLReader.Read();
             return;
          }
          XMLReader.Read();
@@ -188,6 +189,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             Item.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
             USList.Add(Item);
          }
+         // Consumes the wrapper's end tag, so the caller's reader stands on what follows it.
+         XMLReader.ReadEndElement();
          UpdateUserSignalIndex();
       }
 

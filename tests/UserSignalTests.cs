@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using torneTec.ModelDesk.RoadGenerator.Data.DefaultValues;
 using Xunit;
@@ -60,6 +61,26 @@ namespace RoadGeneratorData.Tests
             Assert.Equal(7, loaded.UserSignals[1].Value);
             Assert.Equal(defaults.Select(s => s.Alias).Skip(3), loaded.UserSignals.Skip(3).Select(s => s.Alias));
             Assert.DoesNotContain(loaded.UserSignals, s => defaults.Contains(s));
+        }
+
+        [Fact]
+        public void ReadingASignalListLeavesTheReaderAfterIt()
+        {
+            var full = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(full, new XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                writer.WriteStartElement("Signals");
+                new Road().UserSignals.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            foreach (string list in new[] { full.ToString(), "<Signals/>" })
+            {
+                XmlReader reader = XmlReader.Create(new StringReader("<Road>" + list + "<Next/></Road>"));
+                reader.ReadStartElement("Road");
+                var signals = new UserSignalList();
+                signals.ReadXml(reader);
+                Assert.Equal("Next", reader.LocalName);
+            }
         }
 
         [Fact]
