@@ -183,9 +183,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
                         // The dedicated event is raised only for direct sets. A change made
                         // through EndCurvature does not raise it.
-                        if (m_RadiusChangedEvent != null)
+                        PropertyChangedEventHandler RadiusChanged = m_RadiusChangedEvent;
+                        if (RadiusChanged != null)
                         {
-                            m_RadiusChangedEvent(this, new PropertyChangedEventArgs("Radius"));
+                            RadiusChanged(this, new PropertyChangedEventArgs("Radius"));
                         }
 
                         EmitPropertyChangedEvent(new PropertyChangedEventArgs("Radius"));
@@ -228,8 +229,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // Without a start point there is nothing to export, so an empty row is returned.
                 return new double[0];
             }
-            // A nearly infinite radius is exported by the straight logic instead of as an arc.
-            if (Radius > MaxRadius)
+            // A nearly infinite radius, on either side, is exported by the straight logic instead
+            // of as an arc.
+            if (Math.Abs(Radius) > MaxRadius)
             {
                 return base.WriteMAT();
             }
@@ -306,9 +308,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// </summary>
         protected override void CalculateRelativeXYCoordinates()
         {
-            // A nearly infinite radius would produce sin/cos results that lose precision, so the
-            // straight calculation is used instead.
-            if (Radius > MaxRadius)
+            // A nearly infinite radius, on either side, would produce sin/cos results that lose
+            // precision, so the straight calculation is used instead.
+            if (Math.Abs(Radius) > MaxRadius)
             {
                 base.CalculateRelativeXYCoordinates();
                 return;

@@ -270,10 +270,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                     CalculateRelativeXYCoordinates();
 
                     //Need to throw the event so that the noise values get changed accordingly
-                    if (DiscretizationStepsChangedPrivateEvent != null)
+                    // The field is read once, so a handler removed meanwhile cannot leave a null call.
+                    PropertyChangedEventHandler StepsChanged = DiscretizationStepsChangedPrivateEvent;
+                    if (StepsChanged != null)
                     {
                         // The private event is raised before the general property change event.
-                        DiscretizationStepsChangedPrivateEvent(this, new PropertyChangedEventArgs("DiscretizationSteps"));
+                        StepsChanged(this, new PropertyChangedEventArgs("DiscretizationSteps"));
                     }
 
                     EmitPropertyChangedEvent(new PropertyChangedEventArgs("DiscretizationSteps"));
