@@ -461,6 +461,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 						Messages.MessageHandling.SubmitIOError(OpenFileDlg.FileName);
 					}
 				}
+
+				// The dialog holds window resources, so it is released after each use.
+				OpenFileDlg.Dispose();
 			}
 		}
 

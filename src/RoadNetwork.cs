@@ -175,58 +175,59 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         XMLSettings.Encoding = System.Text.Encoding.UTF8;
 
         // Create the road network file and serialize the roadnetwork.
-        XmlWriter writer = XmlWriter.Create(RoadNetworkPath, XMLSettings);
-
-        // <docType>
-        writer.WriteStartDocument();
-
-        // <RoadNetwork>
-        writer.WriteStartElement("RoadNetwork");
-
-        // <Name>
-        writer.WriteStartElement("Name");
-        // WriteValue with a null Name, Author or Description throws ArgumentNullException, which
-        // the IOException handler does not catch.
-        writer.WriteValue(NetworkToSerialze.Name);
-        writer.WriteEndElement();
-
-        // <Autor>
-        writer.WriteStartElement("Author");
-        writer.WriteValue(NetworkToSerialze.Author);
-        writer.WriteEndElement();
-
-        // <Description>
-        writer.WriteStartElement("Description");
-        writer.WriteValue(NetworkToSerialze.Description);
-        writer.WriteEndElement();
-
-        // <Version>
-        writer.WriteStartElement("Version");
-        writer.WriteValue(NetworkToSerialze.Version);
-        writer.WriteEndElement();
-
-        // <Roads>
-        writer.WriteStartElement("Roads");
-
-        // <Road>
-        foreach (Road road in NetworkToSerialze.Roads)
+        using (XmlWriter writer = XmlWriter.Create(RoadNetworkPath, XMLSettings))
         {
-          writer.WriteStartElement("Road");
-          // The stored road path is relative to the network file's directory; the reader prefixes
-          // that directory again when loading.
-          writer.WriteValue(RoadsDirectory + "\\" + road.Name + ".rd");
+          // <docType>
+          writer.WriteStartDocument();
+
+          // <RoadNetwork>
+          writer.WriteStartElement("RoadNetwork");
+
+          // <Name>
+          writer.WriteStartElement("Name");
+          // WriteValue with a null Name, Author or Description throws ArgumentNullException, which
+          // the IOException handler does not catch.
+          writer.WriteValue(NetworkToSerialze.Name);
           writer.WriteEndElement();
+
+          // <Autor>
+          writer.WriteStartElement("Author");
+          writer.WriteValue(NetworkToSerialze.Author);
+          writer.WriteEndElement();
+
+          // <Description>
+          writer.WriteStartElement("Description");
+          writer.WriteValue(NetworkToSerialze.Description);
+          writer.WriteEndElement();
+
+          // <Version>
+          writer.WriteStartElement("Version");
+          writer.WriteValue(NetworkToSerialze.Version);
+          writer.WriteEndElement();
+
+          // <Roads>
+          writer.WriteStartElement("Roads");
+
+          // <Road>
+          foreach (Road road in NetworkToSerialze.Roads)
+          {
+            writer.WriteStartElement("Road");
+            // The stored road path is relative to the network file's directory; the reader prefixes
+            // that directory again when loading.
+            writer.WriteValue(RoadsDirectory + "\\" + road.Name + ".rd");
+            writer.WriteEndElement();
+          }
+          writer.WriteEndElement();
+
+          // </RoadNetwork>
+          writer.WriteEndElement();
+
+          // </docType>
+          writer.WriteEndDocument();
+          // The writer is closed before the roads are written, and by the using block also when
+          // a write above fails, so the file is not left locked.
+          writer.Close();
         }
-        writer.WriteEndElement();
-
-        // </RoadNetwork>
-        writer.WriteEndElement();
-
-        // </docType>
-        writer.WriteEndDocument();
-        // The writer is closed before the roads are written; if an exception occurs above, it
-        // stays open and may keep the file locked.
-        writer.Close();
 
         #endregion
 
