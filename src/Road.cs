@@ -461,6 +461,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 						Messages.MessageHandling.SubmitIOError(OpenFileDlg.FileName);
 					}
 				}
+
+				// The dialog holds window resources, so it is released after each use.
+				OpenFileDlg.Dispose();
 			}
 		}
 
@@ -619,9 +622,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					RoadToSerialze.Name = Path.GetFileNameWithoutExtension(RoadPath);
 				}
 
-				// delete file before writing something to it
+				// write beside the file first and replace it only then, so a failed write keeps it
+				string TempPath = RoadPath + ".tmp";
+				SerializeHelper.Serialize(TempPath, RoadToSerialze);
 				File.Delete(RoadPath);
-				SerializeHelper.Serialize(RoadPath, RoadToSerialze);
+				File.Move(TempPath, RoadPath);
 
 				// now everything has been serialized
 				RoadToSerialze.IsModified = false;
@@ -1566,7 +1571,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			ApplyRules = ApplyRulesTypes.Always;
 			IsModified = false;
 
-			// Register event handlers
+			// Register event handlers; on loading, the SurfaceCondition and StartParameter setters
+			// have already hooked the loaded objects, so they are unhooked first.
+			m_SurfaceCondition.PropertyChanged -= ReactOnSurfaceChanged;
+			m_StartParameter.PropertyChanged -= ReactOnStartParameterChanged;
 			m_SurfaceCondition.PropertyChanged += ReactOnSurfaceChanged;
 			m_StartParameter.PropertyChanged += ReactOnStartParameterChanged;
 			m_UserSignals.PropertyChanged += UserSignals_PropertyChanged;
