@@ -171,9 +171,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             XmlSerializer DoubleSerializer = new XmlSerializer(typeof(Double));
             XmlSerializer IntSerializer = new XmlSerializer(typeof(int));
 
-            // An empty element leaves the current size and values untouched.
+            // An empty element leaves the current size and values untouched; the reader moves past it.
             bool IsEmptyElement = XMLReader.IsEmptyElement;
             if (IsEmptyElement) {
+                XMLReader.Read();
                 return;
             }
 
@@ -202,6 +203,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 }
                 XMLReader.ReadEndElement();
             }
+            // The wrapping end element is consumed, so the reader stands on what follows the table.
+            XMLReader.ReadEndElement();
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -113,6 +114,19 @@ namespace RoadGeneratorData.Tests
 
             Assert.True(copy.UpdateMapContent(S, new[] { -1.0, 1 }, new[,] { { 1.7, 0.5 }, { 0.5, 0.5 } }));
             Assert.Equal(1, copy[0, 0]);
+        }
+
+        [Fact]
+        public void TableXmlReadLeavesTheReaderAfterTheTable()
+        {
+            var table = new Table(2, 3);
+            table[1, 2] = 4;
+            XmlReader reader = TestSupport.WrappedXml(table.WriteXml);
+            var read = new Table();
+            read.ReadXml(reader);
+            new Table().ReadXml(reader);
+            Assert.Equal(4, read[1, 2]);
+            Assert.Equal("after", reader.LocalName);
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Xml;
 
 namespace RoadGeneratorData.Tests
 {
@@ -24,6 +26,28 @@ namespace RoadGeneratorData.Tests
                 Trace.Listeners.Remove(listener);
             }
             return writer.ToString().Replace("\r", "");
+        }
+
+        /// <summary>
+        /// Returns a reader inside &lt;r&gt;&lt;x&gt;written&lt;/x&gt;&lt;x /&gt;&lt;after /&gt;&lt;/r&gt;, standing on the first x.
+        /// </summary>
+        public static XmlReader WrappedXml(Action<XmlWriter> Write)
+        {
+            var text = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("r");
+                writer.WriteStartElement("x");
+                Write(writer);
+                writer.WriteEndElement();
+                writer.WriteStartElement("x");
+                writer.WriteEndElement();
+                writer.WriteElementString("after", "");
+                writer.WriteEndElement();
+            }
+            XmlReader reader = XmlReader.Create(new StringReader(text.ToString()));
+            reader.ReadStartElement("r");
+            return reader;
         }
 
         /// <summary>
