@@ -187,10 +187,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				throw new ArgumentNullException("XMLReader must not be null");
 			}
 
-			// An empty container element holds no items, so nothing is read.
+			// An empty container element holds no items, so the reader only moves past it.
 			bool IsEmpty = XMLReader.IsEmptyElement;
 			if (IsEmpty)
 			{
+				XMLReader.Read();
 				return;
 			}
 
@@ -210,6 +211,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				// Goes through the virtual hook so subclasses can set position data while loading.
 				InternalInsert(Item.Key, Item);
 			}
+			// The container's end element is consumed, so the reader stands on what follows it.
+			XMLReader.ReadEndElement();
 			// Insert marks the handler as modified, so the flag is cleared only after all items
 			// are in.
 			this.IsModified = false;

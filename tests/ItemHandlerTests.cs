@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -49,6 +50,17 @@ namespace RoadGeneratorData.Tests
             handler.Remove(1);
             handler.RemoveItems(new List<Segment> { handler[1] });
             Assert.Equal(new[] { "A", "C" }, Names(handler));
+        }
+
+        [Fact]
+        public void HandlerXmlReadLeavesTheReaderAfterTheHandler()
+        {
+            XmlReader reader = TestSupport.WrappedXml(Straights("A", "B").WriteXml);
+            var read = new SegmentHandler();
+            read.ReadXml(reader);
+            new SegmentHandler().ReadXml(reader);
+            Assert.Equal(new[] { "A", "B" }, Names(read));
+            Assert.Equal("after", reader.LocalName);
         }
 
         [Fact]
