@@ -331,18 +331,25 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // Last Section is EndSection with only two sections, or only one section: insert then remove
                 EmitEvents = false; // prevents events to get emitted. Insert/Remove are used to replace items
 
-                Insert(Key, NewItem);
-                OldItem = Remove(Key + 1);
+                OldItem = Insert(Key, NewItem) ? Remove(Key + 1) : null;
 
                 EmitEvents = true;
 
-                EmitItemReplacedEvent(Key, OldItem);
+                if (OldItem != null)
+                    EmitItemReplacedEvent(Key, OldItem);
             }
             else
             {
                 // if items contains more than one element, each with constant length
 
                 OldItem = base.ReplaceItem(Key, NewItem);
+            }
+
+            // Insert refused the new item (null, or an end section before the end), so nothing was
+            // replaced.
+            if (OldItem == null)
+            {
+                return null;
             }
 
             // Listeners get the length difference as the property name. For example, replacing a

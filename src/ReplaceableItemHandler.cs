@@ -92,18 +92,23 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 // old item is removed, new item is added
                 Old = Remove(Key);
                 // Remove and Insert run with EmitEvents off, so listeners see one replaced event
-                // instead of a removed/inserted pair. The new item's Insert result is not checked.
-                Insert(Key, NewItem);
+                // instead of a removed/inserted pair. A new item that Insert refuses gives the old
+                // one its place back, and nothing is replaced.
+                if(!Insert(Key, NewItem)) {
+                    Insert(Key, Old);
+                    Old = null;
+                }
 
                 // Enable event emitting
                 EmitEvents = true;
 
                 // raise event
-                EmitItemReplacedEvent(Key, Old);
+                if(Old != null)
+                    EmitItemReplacedEvent(Key, Old);
             }
 
             // This is the removed item, not NewItem, so a replace-request caller gets true exactly
-            // when an old item existed.
+            // when an old item was replaced.
             return Old;
         }
 

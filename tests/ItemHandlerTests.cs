@@ -64,6 +64,18 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
+        public void ReplacingWithARefusedItemKeepsTheItems()
+        {
+            var sections = new Road().EnvironmentSections;
+            EnvironmentSection first = sections[0];
+            Assert.Null(sections.ReplaceItem(0, null));
+            sections.Append(new ESNone { Name = "B", Length = 20 });
+            Assert.Null(sections.ReplaceItem(0, null));
+            Assert.Same(first, sections[0]);
+            Assert.Equal(3, sections.Count);
+        }
+
+        [Fact]
         public void CopyFromReplacesOtherTypesAndRemovesSurplusItems()
         {
             var target = new ReplaceableItemHandler<Point, Objects>();
