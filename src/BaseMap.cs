@@ -189,8 +189,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             Key.MapType = GetType();
             this.RequiredKey.MapType = GetType();
 
-            // This subscription is made once; UpdateStartPoint and RefreshInternalEventHandler
-            // keep it attached to the current instance.
+            // On loading, the key or start point setter may have subscribed already, so the
+            // handler is removed first to keep one subscription; UpdateStartPoint and
+            // RefreshInternalEventHandler keep it attached to the current instance.
+            this.m_StartPoint.PropertyChanged -= new PropertyChangedEventHandler(StartPoint_PropertyChanged);
             this.m_StartPoint.PropertyChanged += new PropertyChangedEventHandler(StartPoint_PropertyChanged);
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
@@ -68,6 +69,24 @@ namespace RoadGeneratorData.Tests
             Assert.Equal(16.5, moved.StartPoint.X);
             Assert.Equal(16.5, moved.StartPointForXGrid.X);
             Assert.Equal(0, moved.StartPointForXGrid.Y);
+        }
+
+        private static int StartPointEditEvents(BaseMap Map)
+        {
+            int events = 0;
+            Map.PropertyChanged += (s, e) => events++;
+            Map.StartPoint.X = 30;
+            return events;
+        }
+
+        [Fact]
+        public void LoadedMapHandlesAStartPointEditOnce()
+        {
+            var serializer = new DataContractSerializer(typeof(BaseMap));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, new TireMap());
+            stream.Position = 0;
+            Assert.Equal(StartPointEditEvents(new TireMap()), StartPointEditEvents((BaseMap)serializer.ReadObject(stream)));
         }
 
         [Fact]
