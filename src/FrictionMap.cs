@@ -248,6 +248,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// <returns><c>true</c> if the given enumeration value is a valid value; otherwise, <c>false</c>.</returns>
 		public override bool IsValidEnumValue(string PropertyName, System.Type EnumType, object EnumValue)
 		{
+			// Only the texture type is restricted here; other properties and enum types go to the
+			// base class before any cast.
+			if (PropertyName != "TextureType" || !(EnumValue is TextureType))
+			{
+				return base.IsValidEnumValue(PropertyName, EnumType, EnumValue);
+			}
 			// map with friction and texture
 			if ((TextureType)EnumValue == Data.TextureType.Leaves)
 			{

@@ -58,8 +58,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
     public override bool IsValidEnumValue(string PropertyName, Type EnumType, object EnumValue)
     {
-      // The cast assumes EnumValue is a TextureType; any other enum type makes the cast throw
-      // InvalidCastException.
+      // Only the texture type is restricted here; other properties and enum types go to the base
+      // class before any cast.
+      if (PropertyName != "TextureType" || !(EnumValue is TextureType))
+      {
+        return base.IsValidEnumValue(PropertyName, EnumType, EnumValue);
+      }
       if ((TextureType)EnumValue == TextureType.Chuckhole)
       {
         return true;

@@ -669,6 +669,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// <returns></returns>
         public virtual bool IsValidEnumValue(string PropertyName, System.Type EnumType, object EnumValue)
         {
+            // Only the texture type is restricted; other enum properties keep all their values.
+            if (PropertyName != "TextureType" || !(EnumValue is TextureType))
+            {
+                return (true);
+            }
             // Only TextureType.None is offered in the editor; all other texture values are hidden.
             if ((TextureType)EnumValue == TextureType.None)
             {

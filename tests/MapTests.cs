@@ -53,6 +53,7 @@ namespace RoadGeneratorData.Tests
             Assert.Equal(0.3, friction[1, 1]);
             Assert.True(friction.IsValidEnumValue("TextureType", typeof(TextureType), TextureType.Puddle));
             Assert.False(friction.IsValidEnumValue("TextureType", typeof(TextureType), TextureType.Chuckhole));
+            Assert.True(new HeightMap().IsValidEnumValue("TableEntryInterpolation", typeof(InterpolationTypes), InterpolationTypes.Smooth));
         }
 
         [Fact]
