@@ -613,9 +613,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 tmpD = D[d];
             }
 
-            // Type 1 creates a friction map and type 2 a height map; the sizes from the file pass
-            // through the constructor's range check, so a size outside the allowed table size is
-            // clamped and the later copy loops may go past the table.
+            // The constructor clamps the sizes to the allowed table size, so a file with more or
+            // fewer positions than a table holds is refused.
+            if ((S.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (S.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize) ||
+               (D.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (D.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize))
+            {
+                MessageHandling.SubmitImportFailed(string.Format(Properties.Resources.ImportTableMapSize, DefaultValue.Instance.Roads.Maps.MinTableSize, DefaultValue.Instance.Roads.Maps.MaxTableSize));
+                return (null);
+            }
+
+            // Type 1 creates a friction map and type 2 a height map.
             switch (type)
             {
                 case 1:

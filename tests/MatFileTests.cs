@@ -79,6 +79,20 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
+        public void TableMapFileLargerThanATableIsRefused()
+        {
+            double[] s = Enumerable.Range(0, 101).Select(i => (double)i).ToArray();
+            var map = new MLStructure("map", new[] { 1, 1 });
+            map["type", 0] = new MLDouble("", new[] { new[] { 2.0 } });
+            map["s", 0] = new MLDouble("", new[] { s });
+            map["d", 0] = new MLDouble("", new[] { new[] { -1.0, 1 } });
+            map["v", 0] = new MLDouble("", new[] { s, s });
+            string file = Path.Combine(m_Dir, "large.mat");
+            new MatFileWriter(file, new MLArray[] { map }, false);
+            Assert.Contains(string.Format(Resources.ImportTableMapSize, 2, 100), TestSupport.CaptureTrace(() => Assert.Null(TableMap.ImportMATFile(file))));
+        }
+
+        [Fact]
         public void TableMapRoundTripsThroughMatFile()
         {
             var map = new HeightMap(3, 3) { StartPoint = new Point(12, 2) };

@@ -563,6 +563,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.Properties {
             }
         }
         
+        public static string ImportTableMapSize {
+            get {
+                return ResourceManager.GetString("ImportTableMapSize", resourceCulture);
+            }
+        }
+        
         public static string ImportTableMapUndefinedType {
             get {
                 return ResourceManager.GetString("ImportTableMapUndefinedType", resourceCulture);
