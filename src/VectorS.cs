@@ -254,9 +254,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       int size = Column - 1;
       for (int i = size; i>=0; i--)
       {
-        // With a single column, size is 0 and the division yields NaN or infinity; i * that for i
-        // = 0 gives NaN, not 0.
-        SetUncheckedEntryInTable(i, 0, i * (Length / size));
+        // With a single column, size is 0, so that entry is set to 0 instead of dividing by it.
+        SetUncheckedEntryInTable(i, 0, size > 0 ? i * (Length / size) : 0);
       }
     }
 

@@ -127,6 +127,7 @@ namespace RoadGeneratorData.Tests
             map.AddDRow(0);
             Assert.True(map.VectorD[0] < -1);
             Assert.Equal(new[] { -1.0, 1, 2 }, map.DoubleVectorD.Skip(1));
+            Assert.Equal(0, new VectorS(1)[0]);
 
             var copy = new FrictionMap();
             copy.CopyFrom(TableMapWithD(-1, 0, 3));
