@@ -894,7 +894,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
             else
             {
-                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorS.Column);
+                // A position past the end is clamped to the last column.
+                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorS.Column - 1);
 
                 m_VectorS.DeleteColumn(Position);
                 m_Map.DeleteColumn(Position);
@@ -927,7 +928,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
             else
             {
-                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorD.Row);
+                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorD.Row - 1);
                 // The D vector and the table rows are removed together so their sizes stay equal.
                 m_VectorD.DeleteRow(Position);
                 m_Map.DeleteRow(Position);

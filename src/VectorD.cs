@@ -319,7 +319,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
                 return;
             }
-            Position = DefaultValues.DefaultValue.RangeCheck(Position, 0, Row);
+            Position = DefaultValues.DefaultValue.RangeCheck(Position, 0, Row - 1);
 
             // Deleting a Row is possible, because a vector is constantly monotonic.
             double ByDefaultValues = this[Position];

@@ -128,6 +128,9 @@ namespace RoadGeneratorData.Tests
             Assert.True(map.VectorD[0] < -1);
             Assert.Equal(new[] { -1.0, 1, 2 }, map.DoubleVectorD.Skip(1));
             Assert.Equal(0, new VectorS(1)[0]);
+            var removed = TableMapWithD(-1, 0, 3);
+            removed.RemoveDRow(3);
+            Assert.Equal(new[] { -1.0, 3 }, removed.DoubleVectorD);
 
             var copy = new FrictionMap();
             copy.CopyFrom(TableMapWithD(-1, 0, 3));
