@@ -389,11 +389,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public override void MakeEquidistant(double Width)
         {
             Width = Math.Abs(Width);
-            // With a single row, Num is 0, so the division yields infinity or NaN.
+            // With a single row, Num is 0, so that entry is set to 0 instead of dividing by it.
             int Num = Row - 1;
             for (int i = Num; 0 <= i; i--)
             {
-                this.SetUncheckedEntryInTable(0, i, ((i * (Width / Num))) - (Width / 2));
+                this.SetUncheckedEntryInTable(0, i, Num > 0 ? ((i * (Width / Num))) - (Width / 2) : 0);
             }
         }
 

@@ -190,7 +190,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       {
         return;
       }
-      Position = DefaultValue.RangeCheck(Position, 0, Column);
+      Position = DefaultValue.RangeCheck(Position, 0, Column - 1);
       // When the first column is deleted, its value 0 is moved into the new first entry so the
       // vector still starts at 0.
       double tmp = this[Position];
