@@ -511,8 +511,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
 
             // Check both values, they have to have the same length
 
-            if(sValues.Length != vValues.Length) {
-				// The length comparison assumes both arrays were accepted as valid above.
+            if(sValues == null) {
+                Messages.MessageHandling.SubmitImportFailed(Properties.Resources.ImportValueItemsShortS);
+                return null;
+            }
+            if(vValues == null || sValues.Length != vValues.Length) {
+				// An empty v counts as a different length.
 				Messages.MessageHandling.SubmitImportFailed(Properties.Resources.ImportValueItemsDifferentStartAndValueLength);
                 return null;
             }
@@ -531,8 +535,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
 
             // no duplicates found || no zero index found
             bool DuplicatesFound = true;
-            // DuplicatesFound is inverted, so it stays true while there are no duplicates. The
-            // same keys are compared exactly here, without tolerance.
+            // DuplicatesFound is inverted, so it stays true while there are no duplicates.
             bool ZeroFound = false;
 
             foreach(V Item in ValueItems) {
@@ -540,9 +543,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 if(Item.S == 0.0)
                     ZeroFound = true;
 
-                // Duplicates are detected by exact double equality, so 1.0 and 1.0000001 both pass
-                // here even though GetItem would treat them as one key.
-                if(!Dict.ContainsKey(Item.S)) {
+                // Positions within the tolerance of GetItem are one key, which Insert would refuse
+                // the second time, so they count as duplicates.
+                if(!Dict.Keys.Any(S => Math.Abs(S - Item.S) <= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)) {
                     Dict.Add(Item.S, Item);
                 } else {
                     DuplicatesFound = false;
