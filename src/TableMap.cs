@@ -613,9 +613,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 tmpD = D[d];
             }
 
-            // Type 1 creates a friction map and type 2 a height map; the sizes from the file pass
-            // through the constructor's range check, so a size outside the allowed table size is
-            // clamped and the later copy loops may go past the table.
+            // The constructor clamps the sizes to the allowed table size, so a file with more or
+            // fewer positions than a table holds is refused.
+            if ((S.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (S.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize) ||
+               (D.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (D.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize))
+            {
+                MessageHandling.SubmitImportFailed(string.Format(Properties.Resources.ImportTableMapSize, DefaultValue.Instance.Roads.Maps.MinTableSize, DefaultValue.Instance.Roads.Maps.MaxTableSize));
+                return (null);
+            }
+
+            // Type 1 creates a friction map and type 2 a height map.
             switch (type)
             {
                 case 1:
@@ -669,6 +676,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// <returns></returns>
         public virtual bool IsValidEnumValue(string PropertyName, System.Type EnumType, object EnumValue)
         {
+            // Only the texture type is restricted; other enum properties keep all their values.
+            if (PropertyName != "TextureType" || !(EnumValue is TextureType))
+            {
+                return (true);
+            }
             // Only TextureType.None is offered in the editor; all other texture values are hidden.
             if ((TextureType)EnumValue == TextureType.None)
             {
@@ -882,7 +894,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
             else
             {
-                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorS.Column);
+                // A position past the end is clamped to the last column.
+                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorS.Column - 1);
 
                 m_VectorS.DeleteColumn(Position);
                 m_Map.DeleteColumn(Position);
@@ -915,7 +928,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             }
             else
             {
-                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorD.Row);
+                Position = DefaultValue.RangeCheck<int>(Position, 0, VectorD.Row - 1);
                 // The D vector and the table rows are removed together so their sizes stay equal.
                 m_VectorD.DeleteRow(Position);
                 m_Map.DeleteRow(Position);

@@ -319,7 +319,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
                 return;
             }
-            Position = DefaultValues.DefaultValue.RangeCheck(Position, 0, Row);
+            Position = DefaultValues.DefaultValue.RangeCheck(Position, 0, Row - 1);
 
             // Deleting a Row is possible, because a vector is constantly monotonic.
             double ByDefaultValues = this[Position];
@@ -389,11 +389,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public override void MakeEquidistant(double Width)
         {
             Width = Math.Abs(Width);
-            // With a single row, Num is 0, so the division yields infinity or NaN.
+            // With a single row, Num is 0, so that entry is set to 0 instead of dividing by it.
             int Num = Row - 1;
             for (int i = Num; 0 <= i; i--)
             {
-                this.SetUncheckedEntryInTable(0, i, ((i * (Width / Num))) - (Width / 2));
+                this.SetUncheckedEntryInTable(0, i, Num > 0 ? ((i * (Width / Num))) - (Width / 2) : 0);
             }
         }
 

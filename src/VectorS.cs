@@ -190,7 +190,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       {
         return;
       }
-      Position = DefaultValue.RangeCheck(Position, 0, Column);
+      Position = DefaultValue.RangeCheck(Position, 0, Column - 1);
       // When the first column is deleted, its value 0 is moved into the new first entry so the
       // vector still starts at 0.
       double tmp = this[Position];
@@ -254,9 +254,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       int size = Column - 1;
       for (int i = size; i>=0; i--)
       {
-        // With a single column, size is 0 and the division yields NaN or infinity; i * that for i
-        // = 0 gives NaN, not 0.
-        SetUncheckedEntryInTable(i, 0, i * (Length / size));
+        // With a single column, size is 0, so that entry is set to 0 instead of dividing by it.
+        SetUncheckedEntryInTable(i, 0, size > 0 ? i * (Length / size) : 0);
       }
     }
 

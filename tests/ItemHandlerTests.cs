@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -49,6 +50,29 @@ namespace RoadGeneratorData.Tests
             handler.Remove(1);
             handler.RemoveItems(new List<Segment> { handler[1] });
             Assert.Equal(new[] { "A", "C" }, Names(handler));
+        }
+
+        [Fact]
+        public void HandlerXmlReadLeavesTheReaderAfterTheHandler()
+        {
+            XmlReader reader = TestSupport.WrappedXml(Straights("A", "B").WriteXml);
+            var read = new SegmentHandler();
+            read.ReadXml(reader);
+            new SegmentHandler().ReadXml(reader);
+            Assert.Equal(new[] { "A", "B" }, Names(read));
+            Assert.Equal("after", reader.LocalName);
+        }
+
+        [Fact]
+        public void ReplacingWithARefusedItemKeepsTheItems()
+        {
+            var sections = new Road().EnvironmentSections;
+            EnvironmentSection first = sections[0];
+            Assert.Null(sections.ReplaceItem(0, null));
+            sections.Append(new ESNone { Name = "B", Length = 20 });
+            Assert.Null(sections.ReplaceItem(0, null));
+            Assert.Same(first, sections[0]);
+            Assert.Equal(3, sections.Count);
         }
 
         [Fact]

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Xml;
 using torneTec.ModelDesk.RoadGenerator.Data;
 using Xunit;
 
@@ -51,6 +53,7 @@ namespace RoadGeneratorData.Tests
             Assert.Equal(0.3, friction[1, 1]);
             Assert.True(friction.IsValidEnumValue("TextureType", typeof(TextureType), TextureType.Puddle));
             Assert.False(friction.IsValidEnumValue("TextureType", typeof(TextureType), TextureType.Chuckhole));
+            Assert.True(new HeightMap().IsValidEnumValue("TableEntryInterpolation", typeof(InterpolationTypes), InterpolationTypes.Smooth));
         }
 
         [Fact]
@@ -67,6 +70,24 @@ namespace RoadGeneratorData.Tests
             Assert.Equal(16.5, moved.StartPoint.X);
             Assert.Equal(16.5, moved.StartPointForXGrid.X);
             Assert.Equal(0, moved.StartPointForXGrid.Y);
+        }
+
+        private static int StartPointEditEvents(BaseMap Map)
+        {
+            int events = 0;
+            Map.PropertyChanged += (s, e) => events++;
+            Map.StartPoint.X = 30;
+            return events;
+        }
+
+        [Fact]
+        public void LoadedMapHandlesAStartPointEditOnce()
+        {
+            var serializer = new DataContractSerializer(typeof(BaseMap));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, new TireMap());
+            stream.Position = 0;
+            Assert.Equal(StartPointEditEvents(new TireMap()), StartPointEditEvents((BaseMap)serializer.ReadObject(stream)));
         }
 
         [Fact]
@@ -106,6 +127,10 @@ namespace RoadGeneratorData.Tests
             map.AddDRow(0);
             Assert.True(map.VectorD[0] < -1);
             Assert.Equal(new[] { -1.0, 1, 2 }, map.DoubleVectorD.Skip(1));
+            Assert.Equal(0, new VectorS(1)[0]);
+            var removed = TableMapWithD(-1, 0, 3);
+            removed.RemoveDRow(3);
+            Assert.Equal(new[] { -1.0, 3 }, removed.DoubleVectorD);
 
             var copy = new FrictionMap();
             copy.CopyFrom(TableMapWithD(-1, 0, 3));
@@ -113,6 +138,19 @@ namespace RoadGeneratorData.Tests
 
             Assert.True(copy.UpdateMapContent(S, new[] { -1.0, 1 }, new[,] { { 1.7, 0.5 }, { 0.5, 0.5 } }));
             Assert.Equal(1, copy[0, 0]);
+        }
+
+        [Fact]
+        public void TableXmlReadLeavesTheReaderAfterTheTable()
+        {
+            var table = new Table(2, 3);
+            table[1, 2] = 4;
+            XmlReader reader = TestSupport.WrappedXml(table.WriteXml);
+            var read = new Table();
+            read.ReadXml(reader);
+            new Table().ReadXml(reader);
+            Assert.Equal(4, read[1, 2]);
+            Assert.Equal("after", reader.LocalName);
         }
 
         [Fact]
