@@ -615,8 +615,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
             // The constructor clamps the sizes to the allowed table size, so a file with more or
             // fewer positions than a table holds is refused.
-            if ((S.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (S.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize) ||
-               (D.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (D.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize))
+            if (!IsAllowedTableSize(S.Length, D.Length))
             {
                 MessageHandling.SubmitImportFailed(string.Format(Properties.Resources.ImportTableMapSize, DefaultValue.Instance.Roads.Maps.MinTableSize, DefaultValue.Instance.Roads.Maps.MaxTableSize));
                 return (null);
@@ -664,6 +663,15 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
             MessageHandling.SubmitImportSucceed();
             return (ret);
+        }
+
+        /// <summary>
+        /// Both vector lengths lie within the allowed table sizes, inclusive.
+        /// </summary>
+        private static bool IsAllowedTableSize(int SLength, int DLength)
+        {
+            return (SLength >= DefaultValue.Instance.Roads.Maps.MinTableSize) && (SLength <= DefaultValue.Instance.Roads.Maps.MaxTableSize) &&
+                   (DLength >= DefaultValue.Instance.Roads.Maps.MinTableSize) && (DLength <= DefaultValue.Instance.Roads.Maps.MaxTableSize);
         }
 
         #region factor methods that are used by the Table-Framework
@@ -946,8 +954,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             else
             {
                 // Both vector lengths must lie within the allowed table sizes, inclusive.
-                if ((S.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (S.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize) ||
-                   (D.Length < DefaultValue.Instance.Roads.Maps.MinTableSize) || (D.Length > DefaultValue.Instance.Roads.Maps.MaxTableSize))
+                if (!IsAllowedTableSize(S.Length, D.Length))
                 {
                     return (false);
                 }
