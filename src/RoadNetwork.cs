@@ -224,9 +224,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
           // </docType>
           writer.WriteEndDocument();
-          // The writer is closed before the roads are written, and by the using block also when
-          // a write above fails, so the file is not left locked.
-          writer.Close();
+          // The using block closes the writer before the roads are written, also when a write
+          // above fails, so the file is not left locked.
         }
 
         #endregion
