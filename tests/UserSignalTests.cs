@@ -66,21 +66,10 @@ namespace RoadGeneratorData.Tests
         [Fact]
         public void ReadingASignalListLeavesTheReaderAfterIt()
         {
-            var full = new StringWriter();
-            using (XmlWriter writer = XmlWriter.Create(full, new XmlWriterSettings { OmitXmlDeclaration = true }))
-            {
-                writer.WriteStartElement("Signals");
-                new Road().UserSignals.WriteXml(writer);
-                writer.WriteEndElement();
-            }
-            foreach (string list in new[] { full.ToString(), "<Signals/>" })
-            {
-                XmlReader reader = XmlReader.Create(new StringReader("<Road>" + list + "<Next/></Road>"));
-                reader.ReadStartElement("Road");
-                var signals = new UserSignalList();
-                signals.ReadXml(reader);
-                Assert.Equal("Next", reader.LocalName);
-            }
+            XmlReader reader = TestSupport.WrappedXml(new Road().UserSignals.WriteXml);
+            new UserSignalList().ReadXml(reader);
+            new UserSignalList().ReadXml(reader);
+            Assert.Equal("after", reader.LocalName);
         }
 
         [Fact]
