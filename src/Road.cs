@@ -622,11 +622,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					RoadToSerialze.Name = Path.GetFileNameWithoutExtension(RoadPath);
 				}
 
-				// write beside the file first and replace it only then, so a failed write keeps it
-				string TempPath = RoadPath + ".tmp";
-				SerializeHelper.Serialize(TempPath, RoadToSerialze);
+				// serialize into memory first and replace the file only then, so a failed serialization keeps it
+				MemoryStream RoadXml = new MemoryStream();
+				SerializeHelper.Serialize(RoadXml, RoadToSerialze);
 				File.Delete(RoadPath);
-				File.Move(TempPath, RoadPath);
+				File.WriteAllBytes(RoadPath, RoadXml.ToArray());
 
 				// now everything has been serialized
 				RoadToSerialze.IsModified = false;

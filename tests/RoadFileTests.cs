@@ -64,6 +64,14 @@ namespace RoadGeneratorData.Tests
         }
 
         [Fact]
+        public void RoadSavesUnderTheLongestFileName()
+        {
+            string file = Path.Combine(m_Dir, new string('a', 252) + ".rd");
+            Assert.True(Road.SerializeRoad(new Road("Long"), file, false));
+            Assert.Equal("Long", Road.DeSerializeRoad(file).Name);
+        }
+
+        [Fact]
         public void LoadedLaneSectionForwardsEachChangeOnce()
         {
             var road = new Road("Lanes");

@@ -20,16 +20,24 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.Serialization
     {
       using (FileStream ms = new FileStream(FilePath, FileMode.Create))
       {
-        // The XMLSettings describe the format of the rd3-file.
-        XmlWriterSettings XMLSettings = new XmlWriterSettings();
-        XMLSettings.Indent = true;
-        XMLSettings.Encoding = Encoding.UTF8;
+        Serialize(ms, ObjectToSerialize);
+      }
+    }
 
-        using (XmlWriter writer = XmlWriter.Create(ms, XMLSettings))
-        {
-          DataContractSerializer serializer = new DataContractSerializer(typeof(V));
-          serializer.WriteObject(writer, ObjectToSerialize);
-        }
+    /// <summary>
+    /// Writes the object as XML to the stream, which stays open.
+    /// </summary>
+    public static void Serialize<V>(Stream ms, V ObjectToSerialize)
+    {
+      // The XMLSettings describe the format of the rd3-file.
+      XmlWriterSettings XMLSettings = new XmlWriterSettings();
+      XMLSettings.Indent = true;
+      XMLSettings.Encoding = Encoding.UTF8;
+
+      using (XmlWriter writer = XmlWriter.Create(ms, XMLSettings))
+      {
+        DataContractSerializer serializer = new DataContractSerializer(typeof(V));
+        serializer.WriteObject(writer, ObjectToSerialize);
       }
     }
 
