@@ -55,61 +55,61 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
                             break;
                         case LineTypes.Dash:
 
-                            BrokenLineProperty MP4 = Value as BrokenLineProperty;
-                            description += String.Format(Culture, "{0:0.##}", MP4.Width) + unit + separator +
-                                String.Format(Culture, "{0:0.##}", MP4.Length) + unit + separator +
-                                MP4.LineDistanceRatio + separator +
-                                MP4.LineColor;
+                            BrokenLineProperty dashLine = Value as BrokenLineProperty;
+                            description += String.Format(Culture, "{0:0.##}", dashLine.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", dashLine.Length) + unit + separator +
+                                dashLine.LineDistanceRatio + separator +
+                                dashLine.LineColor;
 
                             break;
                         case LineTypes.Solid:
                         case LineTypes.Race:
 
-                            SimpleLineProperty MP1 = Value as SimpleLineProperty;
-                            description += String.Format(Culture, "{0:0.##}", MP1.Width) + unit + separator +
-                                MP1.LineColor;
+                            SimpleLineProperty simpleLine = Value as SimpleLineProperty;
+                            description += String.Format(Culture, "{0:0.##}", simpleLine.Width) + unit + separator +
+                                simpleLine.LineColor;
 
                             break;
 
                         case LineTypes.DashSolid:
 
-                            ComplexBrokenLineProperty MP7 = Value as ComplexBrokenLineProperty;
-                            description += String.Format(Culture, "{0:0.##}", MP7.Width) + unit + separator +
-                                String.Format(Culture, "{0:0.##}", MP7.Length) + unit + separator +
-                                MP7.LineDistanceRatio + separator +
-                                MP7.LineColor;
+                            ComplexBrokenLineProperty dashSolidLine = Value as ComplexBrokenLineProperty;
+                            description += String.Format(Culture, "{0:0.##}", dashSolidLine.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", dashSolidLine.Length) + unit + separator +
+                                dashSolidLine.LineDistanceRatio + separator +
+                                dashSolidLine.LineColor;
 
                             break;
 
                         case LineTypes.SolidDash:
 
-                            ComplexSolidLineProperty MP5 = Value as ComplexSolidLineProperty;
+                            ComplexSolidLineProperty solidDashLine = Value as ComplexSolidLineProperty;
                             // For SolidDash, the dash length and ratio come from the additional
                             // outer broken line. The width and color come from the solid line.
-                            BrokenLineProperty innerProperty3 = MP5.AdditionalOuterLine as BrokenLineProperty;
+                            BrokenLineProperty outerDashLine = solidDashLine.AdditionalOuterLine as BrokenLineProperty;
 
-                            description += String.Format(Culture, "{0:0.##}", MP5.Width) + unit + separator +
-                                String.Format(Culture, "{0:0.##}", innerProperty3.Length) + unit + separator +
-                                innerProperty3.LineDistanceRatio + separator +
-                                MP5.LineColor;
+                            description += String.Format(Culture, "{0:0.##}", solidDashLine.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", outerDashLine.Length) + unit + separator +
+                                outerDashLine.LineDistanceRatio + separator +
+                                solidDashLine.LineColor;
 
                             break;
 
                         case LineTypes.DoubleSolid:
 
-                            ComplexSolidLineProperty MP6 = Value as ComplexSolidLineProperty;
-                            description += String.Format(Culture, "{0:0.##}", MP6.Width) + unit + separator +
-                                MP6.LineColor;
+                            ComplexSolidLineProperty doubleSolidLine = Value as ComplexSolidLineProperty;
+                            description += String.Format(Culture, "{0:0.##}", doubleSolidLine.Width) + unit + separator +
+                                doubleSolidLine.LineColor;
 
                             break;
 
                         case LineTypes.DoubleDash:
 
-                            ComplexBrokenLineProperty MP8 = Value as ComplexBrokenLineProperty;
-                            description += String.Format(Culture, "{0:0.##}", MP8.Width) + unit + separator +
-                                String.Format(Culture, "{0:0.##}", MP8.Length) + unit + separator +
-                                MP8.LineDistanceRatio + separator +
-                                MP8.LineColor;
+                            ComplexBrokenLineProperty doubleDashLine = Value as ComplexBrokenLineProperty;
+                            description += String.Format(Culture, "{0:0.##}", doubleDashLine.Width) + unit + separator +
+                                String.Format(Culture, "{0:0.##}", doubleDashLine.Length) + unit + separator +
+                                doubleDashLine.LineDistanceRatio + separator +
+                                doubleDashLine.LineColor;
 
                             break;
 
