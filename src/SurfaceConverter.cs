@@ -29,9 +29,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         // user's regional settings.
         var separator = Culture.TextInfo.ListSeparator + " ";
 
-        var TmpSurface = Value as Surface;
+        var surface = Value as Surface;
         // Friction shows at most two decimals, e.g. 0.8 becomes "0.8" and 0.125 becomes "0.13".
-        return string.Format(Culture, "{0:0.##}", TmpSurface.Friction) + separator + TmpSurface.TireParameter;
+        return string.Format(Culture, "{0:0.##}", surface.Friction) + separator + surface.TireParameter;
       }
       if (DestinationType == typeof(Surface) && Value is Surface)
       {
