@@ -18,8 +18,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid {
             if (ResourceType != null) {
                 // DescriptionKey must name a static property of ResourceType; the property value
                 // is read as a string, and a value of another type gives a null Description.
-                var p = ResourceType.GetProperty(DescriptionKey);
-                Description = p.GetValue(p.DeclaringType, null) as string;
+                var descriptionProperty = ResourceType.GetProperty(DescriptionKey);
+                Description = descriptionProperty.GetValue(descriptionProperty.DeclaringType, null) as string;
             }
         }
 
