@@ -38,12 +38,12 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
       {
         if (value is InterpolationTypes)
         {
-          using (InterpolationTypesUC selecteditem = new InterpolationTypesUC((InterpolationTypes)value, editorService))
+          using (InterpolationTypesUC dropDownControl = new InterpolationTypesUC((InterpolationTypes)value, editorService))
           {
             // DropDownControl blocks until the dropdown closes, so CurrentType holds the user's
             // choice here.
-            editorService.DropDownControl(selecteditem);
-            return selecteditem.CurrentType;
+            editorService.DropDownControl(dropDownControl);
+            return dropDownControl.CurrentType;
           }
         }
       }
