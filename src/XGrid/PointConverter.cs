@@ -1,11 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using System.Windows;
-using System.Xml.Serialization;
-using torneTec.ModelDesk.RoadGenerator.Data;
-using torneTec.ModelDesk.RoadGenerator.Data.XGrid;
-using RM = torneTec.ModelDesk.RoadGenerator.Data.Properties.Resources;
 
 
 namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
