@@ -17,8 +17,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
             return base.CanConvertTo(Context, DestinationType);
         }
 
-        public override object ConvertTo(ITypeDescriptorContext Context, CultureInfo Culture, object Value, Type 
-DestinationType)
+        public override object ConvertTo(ITypeDescriptorContext Context, CultureInfo Culture, object Value, Type DestinationType)
         {
             if (DestinationType == typeof(string) && Value is Point)
             {
