@@ -1,11 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using System.Windows;
-using System.Xml.Serialization;
-using torneTec.ModelDesk.RoadGenerator.Data;
-using torneTec.ModelDesk.RoadGenerator.Data.XGrid;
-using RM = torneTec.ModelDesk.RoadGenerator.Data.Properties.Resources;
 
 
 namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
@@ -22,8 +17,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.XGrid
             return base.CanConvertTo(Context, DestinationType);
         }
 
-        public override object ConvertTo(ITypeDescriptorContext Context, CultureInfo Culture, object Value, Type 
-DestinationType)
+        public override object ConvertTo(ITypeDescriptorContext Context, CultureInfo Culture, object Value, Type DestinationType)
         {
             if (DestinationType == typeof(string) && Value is Point)
             {
