@@ -19,7 +19,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public bool RoadIsBelowZero
         {
             // True as soon as one negative area has been added.
-            get { return m_NegateHeigtAreas.Count > 0; }
+            get { return m_NegativeHeightAreas.Count > 0; }
         }
 
         public HeightArea MinimumHeightArea
@@ -29,7 +29,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // Returns the area with the smallest MinimumHeightValue, or null when no area was
                 // added; on a tie the earlier area is kept.
                 HeightArea minimum = null;
-                foreach (var area in m_NegateHeigtAreas)
+                foreach (var area in m_NegativeHeightAreas)
                 {
                     if (minimum == null)
                     {
@@ -53,16 +53,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             get
             {
                 // Returns a copy, so callers cannot change the stored list.
-                return m_NegateHeigtAreas.ToArray();
+                return m_NegativeHeightAreas.ToArray();
             }
         }
 
-        private List<HeightArea> m_NegateHeigtAreas = new List<HeightArea>();
+        private List<HeightArea> m_NegativeHeightAreas = new List<HeightArea>();
         
 
         internal void AddNegativeHeightArea(HeightArea newHeightArea)
         {
-            m_NegateHeigtAreas.Add(newHeightArea);
+            m_NegativeHeightAreas.Add(newHeightArea);
         }
     }
 
