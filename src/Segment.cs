@@ -80,28 +80,28 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             // changed between the read and the write, so a concurrent add is not lost.
             add
             {
-                PropertyChangedEventHandler PropertyChangedEvent;
-                PropertyChangedEventHandler SummereizedStartValueChangedPrivateEvent = DiscretizationStepsChangedPrivateEvent;
+                PropertyChangedEventHandler ExpectedHandler;
+                PropertyChangedEventHandler CurrentHandler = DiscretizationStepsChangedPrivateEvent;
                 do
                 {
-                    PropertyChangedEvent = SummereizedStartValueChangedPrivateEvent;
-                    PropertyChangedEventHandler PropertyChangedEventNew;
-                    PropertyChangedEventNew = (PropertyChangedEventHandler)System.Delegate.Combine(PropertyChangedEvent, value);
-                    SummereizedStartValueChangedPrivateEvent = System.Threading.Interlocked.CompareExchange(ref DiscretizationStepsChangedPrivateEvent, PropertyChangedEventNew, PropertyChangedEvent);
-                } while (SummereizedStartValueChangedPrivateEvent != PropertyChangedEvent);
+                    ExpectedHandler = CurrentHandler;
+                    PropertyChangedEventHandler NewHandler;
+                    NewHandler = (PropertyChangedEventHandler)System.Delegate.Combine(ExpectedHandler, value);
+                    CurrentHandler = System.Threading.Interlocked.CompareExchange(ref DiscretizationStepsChangedPrivateEvent, NewHandler, ExpectedHandler);
+                } while (CurrentHandler != ExpectedHandler);
             }
             // The same compare-and-swap loop as add, used for removal.
             remove
             {
-                PropertyChangedEventHandler PropertyChangedEvent;
-                PropertyChangedEventHandler SummereizedStartValueChangedPrivateEvent = DiscretizationStepsChangedPrivateEvent;
+                PropertyChangedEventHandler ExpectedHandler;
+                PropertyChangedEventHandler CurrentHandler = DiscretizationStepsChangedPrivateEvent;
                 do
                 {
-                    PropertyChangedEvent = SummereizedStartValueChangedPrivateEvent;
-                    PropertyChangedEventHandler PropertyChangedEventNew;
-                    PropertyChangedEventNew = (PropertyChangedEventHandler)System.Delegate.Remove(PropertyChangedEvent, value);
-                    SummereizedStartValueChangedPrivateEvent = System.Threading.Interlocked.CompareExchange(ref DiscretizationStepsChangedPrivateEvent, PropertyChangedEventNew, PropertyChangedEvent);
-                } while (SummereizedStartValueChangedPrivateEvent != PropertyChangedEvent);
+                    ExpectedHandler = CurrentHandler;
+                    PropertyChangedEventHandler NewHandler;
+                    NewHandler = (PropertyChangedEventHandler)System.Delegate.Remove(ExpectedHandler, value);
+                    CurrentHandler = System.Threading.Interlocked.CompareExchange(ref DiscretizationStepsChangedPrivateEvent, NewHandler, ExpectedHandler);
+                } while (CurrentHandler != ExpectedHandler);
             }
         }
         #endregion
