@@ -276,7 +276,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         {
             // One step per 5 m with at least 20 steps. For example, 200 m gives 40 steps and 50 m
             // gives 20.
-            return ((int)(Math.Max(Length / 5, 20)));
+            return ((int)(Math.Max(Length / Gradient, MinNrOfDiscretizationSteps)));
         }
 
 

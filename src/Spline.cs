@@ -252,7 +252,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
         /// <returns>Returns the optimal discretization steps of the spline.</returns>
         public override int CalculateOptimalDiscretizationSteps() {
             // One step per 5 m with at least 20; a 300 m spline gets 60 steps.
-            return (int)Math.Max(Length/ 5.0, 20.0);
+            return (int)Math.Max(Length / Gradient, MinNrOfDiscretizationSteps);
         }
 
         /// <summary>
