@@ -48,7 +48,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public override double[] WriteMAT()
         {
             double[] retVal = new double[2];
-            retVal[0] = (double)1;
+            retVal[0] = 1;
             retVal[1] = this.Margin;
             return retVal;
         }              

@@ -345,7 +345,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			base.CopyFrom(Item);
 
 			LaneSection SecondLaneSection = Item as LaneSection;
-			if (SecondLaneSection != (LaneSection)null)
+			if (SecondLaneSection != null)
 			{
 				// These setters keep their range and change checks. A value outside the range, or
 				// one within MinimalDoubleValue of the current value, is not copied.
@@ -417,7 +417,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			BackArray.Add(CenterLane.LeftLine.TypeNumeric);
 
 			for (int i = 1; i <= Lanes.NrOfLeftLanes; i++)
-				BackArray.Add((Double)Lanes[i].OuterLine.TypeNumeric);
+				BackArray.Add(Lanes[i].OuterLine.TypeNumeric);
 
 			Width = RightWidth(0, LIT);
 
@@ -446,7 +446,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			BackArray.Add(CenterLane.RightLine.TypeNumeric);
 
 			for (int i = 1; i <= Lanes.NrOfRightLanes; i++)
-				BackArray.Add((Double)Lanes[-i].OuterLine.TypeNumeric);
+				BackArray.Add(Lanes[-i].OuterLine.TypeNumeric);
 
 			return BackArray.ToArray();
 		}
@@ -479,7 +479,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			for (int i = 1; i <= LaneIndex; i++)
 			{
-				Lane ThisLane = Lanes[i] as Lane;
+				Lane ThisLane = Lanes[i];
 
 				BackValue += ThisLane.Width;
 
@@ -516,7 +516,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			for (int i = -1; i >= LaneIndex; i--)
 			{
-				Lane ThisLane = Lanes[i] as Lane;
+				Lane ThisLane = Lanes[i];
 
 				BackValue += ThisLane.Width;
 

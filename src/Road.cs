@@ -1743,7 +1743,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			// Adjust last item to reflect road length
 			double Length = Segments.ReferenceLineLength;
-			V EndSec = (V)SectionHandlerObj.LastItem;
+			V EndSec = SectionHandlerObj.LastItem;
 			EndSec.InternalFlags = AdditionalFlags.None;
 			SectionHandlerObj.Remove(SectionHandlerObj.Count - 1);
 			V Section = SectionHandlerObj.LastItem;
