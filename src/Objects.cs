@@ -80,8 +80,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// </summary>
         public override double[] WriteMAT()
         {
-            double[] matValues = new double[0];
-            return matValues;
+            return new double[0];
         }
 
         #region CustomPropertyControlFiltering
