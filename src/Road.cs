@@ -597,13 +597,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// <summary>
 		/// Method to serialize a road to a file.
 		/// </summary>
-		/// <param name="RoadToSerialze">The road that is supposed to be serialized.</param>
+		/// <param name="RoadToSerialize">The road that is supposed to be serialized.</param>
 		/// <param name="RoadPath">The Path of the file the road shall be serialized to.</param>
 		/// <param name="AllowOverwrite">Flag if the method is allowed to replace already existing files.</param>
 		/// <returns>True if the serialization was successful, false if not.</returns>
-		public static bool SerializeRoad(Road RoadToSerialze, string RoadPath, bool AllowOverwrite)
+		public static bool SerializeRoad(Road RoadToSerialize, string RoadPath, bool AllowOverwrite)
 		{
-			if (RoadToSerialze == null || RoadPath == null)
+			if (RoadToSerialize == null || RoadPath == null)
 			{
 				throw new ArgumentNullException();
 			}
@@ -617,19 +617,19 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					return false;
 				}
 
-				if (RoadToSerialze.Name.Equals(String.Empty))
+				if (RoadToSerialize.Name.Equals(String.Empty))
 				{
-					RoadToSerialze.Name = Path.GetFileNameWithoutExtension(RoadPath);
+					RoadToSerialize.Name = Path.GetFileNameWithoutExtension(RoadPath);
 				}
 
 				// serialize into memory first and replace the file only then, so a failed serialization keeps it
 				MemoryStream RoadXml = new MemoryStream();
-				SerializeHelper.Serialize(RoadXml, RoadToSerialze);
+				SerializeHelper.Serialize(RoadXml, RoadToSerialize);
 				File.Delete(RoadPath);
 				File.WriteAllBytes(RoadPath, RoadXml.ToArray());
 
 				// now everything has been serialized
-				RoadToSerialze.IsModified = false;
+				RoadToSerialize.IsModified = false;
 			}
 			catch
 			{
@@ -659,7 +659,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					string FileName = SerializeHelper.FormatFilePath(RoadPath, ".ref");
 					File.Delete(FileName);
 
-					ReferenceLineExporter.ReferenceLineExporter Exporter = new ReferenceLineExporter.ReferenceLineExporter(RoadToSerialze);
+					ReferenceLineExporter.ReferenceLineExporter Exporter = new ReferenceLineExporter.ReferenceLineExporter(RoadToSerialize);
 					SerializeHelper.Serialize(FileName, Exporter);
 				}
 				catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
@@ -674,7 +674,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				string FileName = SerializeHelper.FormatFilePath(RoadPath, ".mat");
 				File.Delete(FileName);
 
-				RoadToSerialze.WriteMATFile(FileName);
+				RoadToSerialize.WriteMATFile(FileName);
 			}
 			catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
 			{

@@ -39,14 +39,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
     /// Serialize the given network in a single XML file. This means that road datas (e.g. test run in build in test toll), road background images stored in each road will be
     /// embedded into the single XML file.
     /// </summary>
-    /// <param name="NetworkToSerialze">The Network that should be serialzed.</param>
+    /// <param name="NetworkToSerialize">The Network that should be serialized.</param>
     /// <param name="FileName">The full pathname of the target file.</param>
     /// <param name="AllowOverwrite">true, if existing file may be overwritten; false otherwise.</param>
     /// <returns>true, if successful; false otherwise.</returns>
-    /// <exception cref="System.ArgumentNullException">Raised, if NetworkToSerialze is null.</exception>
-    public static bool SerializeRoadNetworkInOneXMLFile(RoadNetwork NetworkToSerialze, string FileName, bool AllowOverwrite)
+    /// <exception cref="System.ArgumentNullException">Raised, if NetworkToSerialize is null.</exception>
+    public static bool SerializeRoadNetworkInOneXMLFile(RoadNetwork NetworkToSerialize, string FileName, bool AllowOverwrite)
     {
-      if (NetworkToSerialze == null)
+      if (NetworkToSerialize == null)
       {
         throw new ArgumentNullException();
       }
@@ -65,13 +65,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
           File.Delete(FileName);
         }
 
-        SerializeHelper.Serialize<RoadNetwork>(FileName, NetworkToSerialze);
+        SerializeHelper.Serialize<RoadNetwork>(FileName, NetworkToSerialize);
         
         // Roads are marked unmodified only after the whole network was written; an IOException
         // leaves their flags untouched.
-        foreach (Road roadToSerialze in NetworkToSerialze.Roads)
+        foreach (Road roadToSerialize in NetworkToSerialize.Roads)
         {
-          roadToSerialze.IsModified = false;
+          roadToSerialize.IsModified = false;
         }
 
         return true;
@@ -122,17 +122,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
     /// should be stored as seperate files. For each roadnetwork's sub-roads a new file will be serialized in the given roads directory
     /// below the directory where the roadnetwork file is located. If no embedded images are desired the data instances have to be set to null for all roads before calling the serialization!
     /// </summary>
-    /// <param name="NetworkToSerialze">The Network that should be serialzed.</param>
+    /// <param name="NetworkToSerialize">The Network that should be serialized.</param>
     /// <param name="RoadNetworkPath">The full pathname of the roadnetwork file.</param>
     /// <param name="RoadsDirectory">The directory relative to the roadnetwork file in which each sub-road should be stored as a separate file.
     /// The last character must not be a backslash!</param>
     /// <param name="AllowOverwrite">true, if existing file should be overwritten; false otherwise.</param>
     /// <returns>true, if serialization was successful; otherwise false.</returns>
-    /// <exception cref="System.ArgumentNullException">Raised, if NetworkToSerialze is null.</exception>
-    public static bool SerializeRoadNetwork(RoadNetwork NetworkToSerialze, string RoadNetworkPath, string RoadsDirectory, bool AllowOverwrite)
+    /// <exception cref="System.ArgumentNullException">Raised, if NetworkToSerialize is null.</exception>
+    public static bool SerializeRoadNetwork(RoadNetwork NetworkToSerialize, string RoadNetworkPath, string RoadsDirectory, bool AllowOverwrite)
     {
 
-      if (NetworkToSerialze == null)
+      if (NetworkToSerialize == null)
       {
         throw new ArgumentNullException();
       }
@@ -150,7 +150,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         }
 
         string roadnetworkDirectory = Path.GetDirectoryName(RoadNetworkPath);
-        foreach (var item in NetworkToSerialze.Roads)
+        foreach (var item in NetworkToSerialize.Roads)
         {
           // This path must be built the same way as the one used when the roads are written below,
           // or the overwrite check tests a different file.
@@ -187,29 +187,29 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
           writer.WriteStartElement("Name");
           // WriteValue with a null Name, Author or Description throws ArgumentNullException, which
           // the IOException handler does not catch.
-          writer.WriteValue(NetworkToSerialze.Name);
+          writer.WriteValue(NetworkToSerialize.Name);
           writer.WriteEndElement();
 
           // <Autor>
           writer.WriteStartElement("Author");
-          writer.WriteValue(NetworkToSerialze.Author);
+          writer.WriteValue(NetworkToSerialize.Author);
           writer.WriteEndElement();
 
           // <Description>
           writer.WriteStartElement("Description");
-          writer.WriteValue(NetworkToSerialze.Description);
+          writer.WriteValue(NetworkToSerialize.Description);
           writer.WriteEndElement();
 
           // <Version>
           writer.WriteStartElement("Version");
-          writer.WriteValue(NetworkToSerialze.Version);
+          writer.WriteValue(NetworkToSerialize.Version);
           writer.WriteEndElement();
 
           // <Roads>
           writer.WriteStartElement("Roads");
 
           // <Road>
-          foreach (Road road in NetworkToSerialze.Roads)
+          foreach (Road road in NetworkToSerialize.Roads)
           {
             writer.WriteStartElement("Road");
             // The stored road path is relative to the network file's directory; the reader prefixes
@@ -232,7 +232,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
         // Serialize the roads.
         Directory.CreateDirectory(roadnetworkDirectory + "\\" + RoadsDirectory);
-        foreach (Road road in NetworkToSerialze.Roads)
+        foreach (Road road in NetworkToSerialize.Roads)
         {
           // Road files are written in the order of the network; if one cannot be written, the
           // earlier roads are already written and the network file already exists.
@@ -562,9 +562,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
     /// <summary>
     /// Saving to a new data file is not supported here; always returns false.
     /// </summary>
-    /// <param name="OverwritteExisting">indicates whether an existing data file should be overwritten or not.</param>
+    /// <param name="OverwriteExisting">indicates whether an existing data file should be overwritten or not.</param>
     /// <param name="FileName">The filename of the target file.</param>
-    public bool SaveAs(bool OverwritteExisting, string FileName)
+    public bool SaveAs(bool OverwriteExisting, string FileName)
     {
       return false;
     }
