@@ -48,16 +48,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // the instance and its listeners.
                 if (value != LeftLineType)
                 {
-                    //save the current line
-                    LineProperty storedLeftLine = LineProperty.CreateLine(value);
+                    //create a line of the new type
+                    LineProperty newLeftLine = LineProperty.CreateLine(value);
                     // The new line of the chosen type takes over the settings of the old one, so a
                     // type switch keeps what can be carried across.
-                    storedLeftLine.CopyFrom(LeftLine);
+                    newLeftLine.CopyFrom(LeftLine);
 
                     //disable change detection mechanism
                     m_LeftLine.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);                   
                     //use new LeftLine
-                    m_LeftLine = storedLeftLine;
+                    m_LeftLine = newLeftLine;
                     // The type field is set after the object swap so the getter and the stored
                     // line agree before any event fires.
                     m_LeftLineType = value;
@@ -93,14 +93,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // settings, then the handler moves to it.
                 if (value != RightLineType)
                 {
-                    //save the current line
-                    LineProperty storedRightLine = LineProperty.CreateLine(value);
-                    storedRightLine.CopyFrom(RightLine);
+                    //create a line of the new type
+                    LineProperty newRightLine = LineProperty.CreateLine(value);
+                    newRightLine.CopyFrom(RightLine);
 
                     //disable change detection mechanism
                     m_RightLine.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);
                     //use new RightLine
-                    m_RightLine = storedRightLine;
+                    m_RightLine = newRightLine;
                     m_RightLineType = value;
                     //enable change detection mechanism
                     m_RightLine.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
@@ -296,16 +296,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 if (value != m_OuterLineType)
                 {
-                    //save the current line
-                    LineProperty storedOuterLine = LineProperty.CreateLine(value);
+                    //create a line of the new type
+                    LineProperty newOuterLine = LineProperty.CreateLine(value);
                     // The new line of the chosen type takes over the old line's settings before it
                     // replaces it.
-                    storedOuterLine.CopyFrom(OuterLine);
+                    newOuterLine.CopyFrom(OuterLine);
 
                     //disable change detection mechanism
                     m_OuterLine.PropertyChanged -= new PropertyChangedEventHandler(EmitPropertyChangedEvent);
                     //use new OuterLine
-                    m_OuterLine = storedOuterLine;
+                    m_OuterLine = newOuterLine;
                     m_OuterLineType = value;
                     //enable change detection mechanism
                     m_OuterLine.PropertyChanged += new PropertyChangedEventHandler(EmitPropertyChangedEvent);
