@@ -357,7 +357,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 m_AbsoluteEndVector.PropertyChanged += ReactOnChangesOfAbsoluteEndVector;
 
                 this.EndCurvature = 0.0;
-                this.CalculateSplineCoeeficients();
+                this.CalculateSplineCoefficients();
                 this.CalculateSplineLength();
                 // The flag is set before computing coordinates, because they return early while it
                 // is false.
@@ -438,21 +438,21 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
 
             // The start tangent in radians is used to rotate the absolute offset into the start
             // frame.
-            double tmpRelativeLastOrthogonal = tmpFirstSplineVector.Tangent / 180.0d * Math.PI;
+            double tmpStartHeadingRad = tmpFirstSplineVector.Tangent / 180.0d * Math.PI;
 
             // Lateral offset: component of the absolute end offset perpendicular to the start
             // direction.
-            double tmpCosOrthogonal = ((tmpLastSplineVector.Y - tmpFirstSplineVector.Y) * Math.Cos(tmpRelativeLastOrthogonal)
-                                    + (tmpFirstSplineVector.X - tmpLastSplineVector.X) * Math.Sin(tmpRelativeLastOrthogonal));
-            double tmpTangentVector = 0.0d;
+            double tmpLateralOffset = ((tmpLastSplineVector.Y - tmpFirstSplineVector.Y) * Math.Cos(tmpStartHeadingRad)
+                                    + (tmpFirstSplineVector.X - tmpLastSplineVector.X) * Math.Sin(tmpStartHeadingRad));
+            double tmpLongitudinalOffset = 0.0d;
             // When the start direction is near vertical, the Y offset is used instead of X, so no
             // division by a cosine near zero occurs.
-            if (Math.Abs(Math.Cos(tmpRelativeLastOrthogonal) - 0.0) < DefaultValues.DefaultValue.Instance.GeneralSettings.MinimalDoubleValue) {
-                tmpTangentVector = ((tmpLastSplineVector.Y - tmpFirstSplineVector.Y) - tmpCosOrthogonal * Math.Cos(tmpRelativeLastOrthogonal))
-                                                / Math.Sin(tmpRelativeLastOrthogonal);
+            if (Math.Abs(Math.Cos(tmpStartHeadingRad) - 0.0) < DefaultValues.DefaultValue.Instance.GeneralSettings.MinimalDoubleValue) {
+                tmpLongitudinalOffset = ((tmpLastSplineVector.Y - tmpFirstSplineVector.Y) - tmpLateralOffset * Math.Cos(tmpStartHeadingRad))
+                                                / Math.Sin(tmpStartHeadingRad);
             } else {
-                tmpTangentVector = ((tmpLastSplineVector.X - tmpFirstSplineVector.X) + tmpCosOrthogonal * Math.Sin(tmpRelativeLastOrthogonal))
-                                                / Math.Cos(tmpRelativeLastOrthogonal);
+                tmpLongitudinalOffset = ((tmpLastSplineVector.X - tmpFirstSplineVector.X) + tmpLateralOffset * Math.Sin(tmpStartHeadingRad))
+                                                / Math.Cos(tmpStartHeadingRad);
             }
 
             // Relative end tangent is the absolute end tangent minus the start tangent, in range.
@@ -460,7 +460,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
 
              // The new vector is built with no handler; EnableEventHandlingForAllEndVectors
              // attaches it.
-             m_RelativeEndVector = new SplineVector(tmpTangentVector, tmpCosOrthogonal, tmpRelativeLastTangent);
+             m_RelativeEndVector = new SplineVector(tmpLongitudinalOffset, tmpLateralOffset, tmpRelativeLastTangent);
 
             this.EnableEventHandlingForAllEndVectors();
 
@@ -494,7 +494,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
         private void CalculateSplineParameter() {
             // Order matters: length needs coefficients, steps need length, and coordinates need
             // steps.
-            this.CalculateSplineCoeeficients();
+            this.CalculateSplineCoefficients();
             this.CalculateSplineLength();
             this.OptimizeDiscretizationSteps();
             this.CalculateRelativeXYCoordinates();
@@ -510,7 +510,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
         /// <summary>
         /// Calculates the coefficients of the spline as a cubic Hermite fit.
         /// </summary>
-        private void CalculateSplineCoeeficients() {
+        private void CalculateSplineCoefficients() {
             // Length of the vector 
             double tmpVectorLengthSquare = RelativeEndVector.X * RelativeEndVector.X;
             double tmpVectorWidthSquare = RelativeEndVector.Y * RelativeEndVector.Y;
@@ -553,9 +553,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                              iterations, // from 0 to iterations
                              () => { return 0.0; }, // initalisation
                              (i, pls, tls) => { //body
-                                        double deltaHeadingRad = CalculateRelativeX(i*delta) - CalculateRelativeX((i+1)*delta);
-                                        double deltadeltaHeading = CalculateRelativeY(i*delta) - CalculateRelativeY((i+1)*delta);
-                                        tls += Math.Sqrt(deltaHeadingRad * deltaHeadingRad + deltadeltaHeading * deltadeltaHeading);
+                                        double deltaX = CalculateRelativeX(i*delta) - CalculateRelativeX((i+1)*delta);
+                                        double deltaY = CalculateRelativeY(i*delta) - CalculateRelativeY((i+1)*delta);
+                                        tls += Math.Sqrt(deltaX * deltaX + deltaY * deltaY);
                                         return tls;
                              },
                              (partSum) => { // finalisation
@@ -585,14 +585,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             double tmpDeltaXDown = CalculateFirstDerivationY(T);
 
             // z''
-            double tmpDelatDeltaXDown = CalculateSecondDerivationX(T);
+            double tmpDeltaDeltaXDown = CalculateSecondDerivationX(T);
 
             // y''
-            double tmpDelatDeltaYRight = CalculateSecondDerivationY(T);
+            double tmpDeltaDeltaYRight = CalculateSecondDerivationY(T);
 
             // Calculate the curvature
-            return (tmpDelatDeltaYRight * tmpDeltaYRight 
-                - tmpDeltaXDown * tmpDelatDeltaXDown) / Math.Pow(tmpDeltaYRight * tmpDeltaYRight 
+            return (tmpDeltaDeltaYRight * tmpDeltaYRight 
+                - tmpDeltaXDown * tmpDeltaDeltaXDown) / Math.Pow(tmpDeltaYRight * tmpDeltaYRight 
                 + tmpDeltaXDown * tmpDeltaXDown, 1.5d);
         }
         #endregion
