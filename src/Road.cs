@@ -1041,21 +1041,21 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			double EndTangent = EndXY.Tangent / 180 * Math.PI;
 
 			// Calculate the global distance between both reference lines.
-			double A = (StartXY.Y - EndXY.Y) * Math.Cos(EndTangent) + (EndXY.X - StartXY.X) * Math.Sin(EndTangent);
+			double LateralOffset = (StartXY.Y - EndXY.Y) * Math.Cos(EndTangent) + (EndXY.X - StartXY.X) * Math.Sin(EndTangent);
 
 			// Calculate the distance in the local coordinate system of the reference line end.
-			double B = 0;
+			double LongitudinalOffset = 0;
 			if (Math.Abs(Math.Cos(EndTangent) - 0) < DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
 			{
-				B = (StartXY.Y - EndXY.Y - A * Math.Cos(EndTangent)) / Math.Sin(EndTangent);
+				LongitudinalOffset = (StartXY.Y - EndXY.Y - LateralOffset * Math.Cos(EndTangent)) / Math.Sin(EndTangent);
 			}
 			else
 			{
-				B = (StartXY.X - EndXY.X + A * Math.Sin(EndTangent)) / Math.Cos(EndTangent);
+				LongitudinalOffset = (StartXY.X - EndXY.X + LateralOffset * Math.Sin(EndTangent)) / Math.Cos(EndTangent);
 			}
 
 			// Calculate the additional angle to align both lines.
-			double Radien = CircleBasedSegment.RangeDegree(StartXY.Tangent - EndXY.Tangent);
+			double AdditionalAngle = CircleBasedSegment.RangeDegree(StartXY.Tangent - EndXY.Tangent);
 
 			// Close the road.
 			RoadClosed = true;
@@ -1064,7 +1064,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			MayModifyFlagRoadClosed = false;
 
 			// Append the closing line.
-			Segments.Append(new Spline() { Name = "Close Road", RelativeEndVector = new SplineVector() { X = B, Y = A, Tangent = Radien } });
+			Segments.Append(new Spline() { Name = "Close Road", RelativeEndVector = new SplineVector() { X = LongitudinalOffset, Y = LateralOffset, Tangent = AdditionalAngle } });
 
 			// Activate the modification flag of the property 'RoadClosed' again.
 			MayModifyFlagRoadClosed = true;
@@ -2447,10 +2447,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			}
 
 			// Get indices of both boundary rings.
-			double ProggressedIndex = (Seg.DiscretizationSteps + 1) * Scale;
+			double ProgressedIndex = (Seg.DiscretizationSteps + 1) * Scale;
 
 			// Ceil the Index to get the index of the coordinate before.
-			int Index = (int)Math.Floor(ProggressedIndex);
+			int Index = (int)Math.Floor(ProgressedIndex);
 
 			// Can't be hihger than DiscretizationSteps.
 			if (Index >= Seg.DiscretizationSteps)
@@ -2541,7 +2541,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// </summary>
 		/// <param name="sender">The action causing instance.</param>
 		/// <param name="e">The information about the change.</param>
-		private void DefaultOuterLinePoperty_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		private void DefaultOuterLineProperty_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			IsModified = true;
 		}
