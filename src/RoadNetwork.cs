@@ -363,7 +363,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
     #endregion
 
-    #region ModelDest Properties
+    #region ModelDesk Properties
 
     /// <summary>
     /// Gets or sets the name of the network.
