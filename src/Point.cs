@@ -178,24 +178,24 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// </summary>
         public Point Sum(Point P)
         {
-            double CrossX = this.X, CrossY = this.Y;
+            double ResultX = this.X, ResultY = this.Y;
             if (P != null)
             {
-                CrossX += P.X;
-                CrossY += P.Y;
+                ResultX += P.X;
+                ResultY += P.Y;
             }
-            return new Point(CrossX, CrossY);
+            return new Point(ResultX, ResultY);
         }
 
         public Point Subtract(Point P)
         {
-            double CrossX = this.X, CrossY = this.Y;
+            double ResultX = this.X, ResultY = this.Y;
             if (P != null)
             {
-                CrossX -= P.X;
-                CrossY -= P.Y;
+                ResultX -= P.X;
+                ResultY -= P.Y;
             }
-            return new Point(CrossX, CrossY);
+            return new Point(ResultX, ResultY);
         }
 
         #endregion

@@ -97,8 +97,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
       public override string ToString() {
          // Uses the culture list separator so that the separator cannot clash with a comma used as
          // the decimal mark.
-         string Semicolon = CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ";
-         return "(" + String.Format("{0:0.##}", X) + "m" + Semicolon + String.Format("{0:0.##}", Y) + "m" + Semicolon + String.Format("{0:0.##}", Tangent) + "°)";
+         string Separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ";
+         return "(" + String.Format("{0:0.##}", X) + "m" + Separator + String.Format("{0:0.##}", Y) + "m" + Separator + String.Format("{0:0.##}", Tangent) + "°)";
       }
 
       public double DistanceTo(SplineVector Reference) {
