@@ -112,10 +112,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 // The heading is normalized by RangeDegree before the comparison. An input that
                 // normalizes to the current tangent therefore counts as no change.
-                double temp = CircleBasedSegment.RangeDegree(value);
-                if(Math.Abs(temp - m_StartParameter.Tangent) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
+                double NormalizedAngle = CircleBasedSegment.RangeDegree(value);
+                if(Math.Abs(NormalizedAngle - m_StartParameter.Tangent) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
                 {
-                    m_StartParameter.Tangent = temp;
+                    m_StartParameter.Tangent = NormalizedAngle;
                 }
             }
         }
@@ -227,17 +227,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public override void CopyFrom(Element Item)
         {
             // An item of any other type, or null, is ignored without notice.
-            RoadStartParameter temp = Item as RoadStartParameter;
+            RoadStartParameter Source = Item as RoadStartParameter;
 
-            if(temp != null)
+            if(Source != null)
             {
                 // Values go through the setters, so normalization, the change threshold and the
                 // slope limits all apply during the copy.
-                this.X = temp.X;
-                this.Y = temp.Y;
-                this.Z = temp.Z;
-                this.Angle = temp.Angle;
-                this.Q = temp.Q;
+                this.X = Source.X;
+                this.Y = Source.Y;
+                this.Z = Source.Z;
+                this.Angle = Source.Angle;
+                this.Q = Source.Q;
             }
         }
     }
