@@ -154,19 +154,19 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public override void CopyFrom(Element Item)
         {
             base.CopyFrom(Item);
-            ComplexBrokenLineProperty line1 = Item as ComplexBrokenLineProperty;
-            if (line1 != null)
+            ComplexBrokenLineProperty ComplexBrokenItem = Item as ComplexBrokenLineProperty;
+            if (ComplexBrokenItem != null)
             {
                 // Fields are written directly so that no change events fire and the setter's range
                 // check is skipped while copying.
-                this.m_Length = line1.Length;
-                this.m_LineDistanceRatio = line1.LineDistanceRatio;               
+                this.m_Length = ComplexBrokenItem.Length;
+                this.m_LineDistanceRatio = ComplexBrokenItem.LineDistanceRatio;               
             }
-            BrokenLineProperty line2 = Item as BrokenLineProperty;
-            if (line2 != null)
+            BrokenLineProperty BrokenItem = Item as BrokenLineProperty;
+            if (BrokenItem != null)
             {
-                this.m_Length = line2.Length;
-                this.m_LineDistanceRatio = line2.LineDistanceRatio;             
+                this.m_Length = BrokenItem.Length;
+                this.m_LineDistanceRatio = BrokenItem.LineDistanceRatio;             
             }
             // After copying, a broken outer line is brought in line with the copied length and
             // ratio.

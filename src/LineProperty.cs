@@ -560,11 +560,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public override void CopyFrom(Element Item)
         {
             base.CopyFrom(Item);
-            ComplexSolidLineProperty CompleSolidLineProp = Item as ComplexSolidLineProperty;
-            if (CompleSolidLineProp != null)
+            ComplexSolidLineProperty ComplexSolidLineProp = Item as ComplexSolidLineProperty;
+            if (ComplexSolidLineProp != null)
             {
-                m_AdditionalOuterLine.CopyFrom(CompleSolidLineProp.AdditionalOuterLine);
-                m_LineDistance = CompleSolidLineProp.LineDistance;
+                m_AdditionalOuterLine.CopyFrom(ComplexSolidLineProp.AdditionalOuterLine);
+                m_LineDistance = ComplexSolidLineProp.LineDistance;
                 
 
 
