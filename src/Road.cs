@@ -925,7 +925,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			for (int i = 0; i < LateralSlopesInRange.Length; ++i)
 			{
 				LateralSlopeDoubleVector[i + 1] = LateralSlopesInRange[i].S;
-				LateralSlopeDoubleVector[LateralSlopesInRange.Length + i + 1] = LateralSlopesInRange[i].Angle * (Math.PI / 180);
+				LateralSlopeDoubleVector[LateralSlopesInRange.Length + i + 1] = LateralSlopesInRange[i].Angle * CircleBasedSegment.DegreeToRad;
 			}
 			OutputList.AddRange(LateralSlopeDoubleVector);
 

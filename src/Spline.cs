@@ -517,8 +517,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             double tmpVectorLength = Math.Sqrt(tmpVectorLengthSquare + tmpVectorWidthSquare);
 
             // Both values come from the end tangent in degrees; for tangent 0 they are 0 and -1.
-            double tmpCosCounterOrthogonal = -Math.Sin(RelativeEndVector.Tangent * (Math.PI / 180.0));
-            double tmpCosOrthogonal = -Math.Cos(RelativeEndVector.Tangent * (Math.PI / 180.0));
+            double tmpCosCounterOrthogonal = -Math.Sin(RelativeEndVector.Tangent * CircleBasedSegment.DegreeToRad);
+            double tmpCosOrthogonal = -Math.Cos(RelativeEndVector.Tangent * CircleBasedSegment.DegreeToRad);
 
             // Setting coefficient A
             m_A = new Point(0.0d, 0.0d);
