@@ -597,13 +597,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// <summary>
 		/// Method to serialize a road to a file.
 		/// </summary>
-		/// <param name="RoadToSerialze">The road that is supposed to be serialized.</param>
+		/// <param name="RoadToSerialize">The road that is supposed to be serialized.</param>
 		/// <param name="RoadPath">The Path of the file the road shall be serialized to.</param>
 		/// <param name="AllowOverwrite">Flag if the method is allowed to replace already existing files.</param>
 		/// <returns>True if the serialization was successful, false if not.</returns>
-		public static bool SerializeRoad(Road RoadToSerialze, string RoadPath, bool AllowOverwrite)
+		public static bool SerializeRoad(Road RoadToSerialize, string RoadPath, bool AllowOverwrite)
 		{
-			if (RoadToSerialze == null || RoadPath == null)
+			if (RoadToSerialize == null || RoadPath == null)
 			{
 				throw new ArgumentNullException();
 			}
@@ -617,19 +617,19 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					return false;
 				}
 
-				if (RoadToSerialze.Name.Equals(String.Empty))
+				if (RoadToSerialize.Name.Equals(String.Empty))
 				{
-					RoadToSerialze.Name = Path.GetFileNameWithoutExtension(RoadPath);
+					RoadToSerialize.Name = Path.GetFileNameWithoutExtension(RoadPath);
 				}
 
 				// serialize into memory first and replace the file only then, so a failed serialization keeps it
 				MemoryStream RoadXml = new MemoryStream();
-				SerializeHelper.Serialize(RoadXml, RoadToSerialze);
+				SerializeHelper.Serialize(RoadXml, RoadToSerialize);
 				File.Delete(RoadPath);
 				File.WriteAllBytes(RoadPath, RoadXml.ToArray());
 
 				// now everything has been serialized
-				RoadToSerialze.IsModified = false;
+				RoadToSerialize.IsModified = false;
 			}
 			catch
 			{
@@ -659,7 +659,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 					string FileName = SerializeHelper.FormatFilePath(RoadPath, ".ref");
 					File.Delete(FileName);
 
-					ReferenceLineExporter.ReferenceLineExporter Exporter = new ReferenceLineExporter.ReferenceLineExporter(RoadToSerialze);
+					ReferenceLineExporter.ReferenceLineExporter Exporter = new ReferenceLineExporter.ReferenceLineExporter(RoadToSerialize);
 					SerializeHelper.Serialize(FileName, Exporter);
 				}
 				catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
@@ -674,7 +674,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				string FileName = SerializeHelper.FormatFilePath(RoadPath, ".mat");
 				File.Delete(FileName);
 
-				RoadToSerialze.WriteMATFile(FileName);
+				RoadToSerialize.WriteMATFile(FileName);
 			}
 			catch (Exception E) when (E is IOException || E is UnauthorizedAccessException)
 			{
@@ -925,7 +925,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			for (int i = 0; i < LateralSlopesInRange.Length; ++i)
 			{
 				LateralSlopeDoubleVector[i + 1] = LateralSlopesInRange[i].S;
-				LateralSlopeDoubleVector[LateralSlopesInRange.Length + i + 1] = LateralSlopesInRange[i].Angle * (Math.PI / 180);
+				LateralSlopeDoubleVector[LateralSlopesInRange.Length + i + 1] = LateralSlopesInRange[i].Angle * CircleBasedSegment.DegreeToRad;
 			}
 			OutputList.AddRange(LateralSlopeDoubleVector);
 
@@ -1041,21 +1041,21 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			double EndTangent = EndXY.Tangent / 180 * Math.PI;
 
 			// Calculate the global distance between both reference lines.
-			double A = (StartXY.Y - EndXY.Y) * Math.Cos(EndTangent) + (EndXY.X - StartXY.X) * Math.Sin(EndTangent);
+			double LateralOffset = (StartXY.Y - EndXY.Y) * Math.Cos(EndTangent) + (EndXY.X - StartXY.X) * Math.Sin(EndTangent);
 
 			// Calculate the distance in the local coordinate system of the reference line end.
-			double B = 0;
+			double LongitudinalOffset = 0;
 			if (Math.Abs(Math.Cos(EndTangent) - 0) < DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
 			{
-				B = (StartXY.Y - EndXY.Y - A * Math.Cos(EndTangent)) / Math.Sin(EndTangent);
+				LongitudinalOffset = (StartXY.Y - EndXY.Y - LateralOffset * Math.Cos(EndTangent)) / Math.Sin(EndTangent);
 			}
 			else
 			{
-				B = (StartXY.X - EndXY.X + A * Math.Sin(EndTangent)) / Math.Cos(EndTangent);
+				LongitudinalOffset = (StartXY.X - EndXY.X + LateralOffset * Math.Sin(EndTangent)) / Math.Cos(EndTangent);
 			}
 
 			// Calculate the additional angle to align both lines.
-			double Radien = CircleBasedSegment.RangeDegree(StartXY.Tangent - EndXY.Tangent);
+			double AdditionalAngle = CircleBasedSegment.RangeDegree(StartXY.Tangent - EndXY.Tangent);
 
 			// Close the road.
 			RoadClosed = true;
@@ -1064,7 +1064,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			MayModifyFlagRoadClosed = false;
 
 			// Append the closing line.
-			Segments.Append(new Spline() { Name = "Close Road", RelativeEndVector = new SplineVector() { X = B, Y = A, Tangent = Radien } });
+			Segments.Append(new Spline() { Name = "Close Road", RelativeEndVector = new SplineVector() { X = LongitudinalOffset, Y = LateralOffset, Tangent = AdditionalAngle } });
 
 			// Activate the modification flag of the property 'RoadClosed' again.
 			MayModifyFlagRoadClosed = true;
@@ -1743,7 +1743,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
 			// Adjust last item to reflect road length
 			double Length = Segments.ReferenceLineLength;
-			V EndSec = (V)SectionHandlerObj.LastItem;
+			V EndSec = SectionHandlerObj.LastItem;
 			EndSec.InternalFlags = AdditionalFlags.None;
 			SectionHandlerObj.Remove(SectionHandlerObj.Count - 1);
 			V Section = SectionHandlerObj.LastItem;
@@ -2447,10 +2447,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			}
 
 			// Get indices of both boundary rings.
-			double ProggressedIndex = (Seg.DiscretizationSteps + 1) * Scale;
+			double ProgressedIndex = (Seg.DiscretizationSteps + 1) * Scale;
 
 			// Ceil the Index to get the index of the coordinate before.
-			int Index = (int)Math.Floor(ProggressedIndex);
+			int Index = (int)Math.Floor(ProgressedIndex);
 
 			// Can't be hihger than DiscretizationSteps.
 			if (Index >= Seg.DiscretizationSteps)
@@ -2541,7 +2541,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// </summary>
 		/// <param name="sender">The action causing instance.</param>
 		/// <param name="e">The information about the change.</param>
-		private void DefaultOuterLinePoperty_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		private void DefaultOuterLineProperty_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			IsModified = true;
 		}
