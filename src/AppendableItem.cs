@@ -137,7 +137,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 		/// Length of the instance.
 		/// </summary>
         [DataMember(Name = "Length")]
-		[RangeCheck(-1e6, 1e6)]  // maximal values defined because of clothoid definition
+		[RangeCheck(GeneralSettings.MinLengthValue, GeneralSettings.MaxLengthValue)]  // maximal values defined because of clothoid definition
 		[StringFormat("{0:0.##}")]
 		[Unit("m")]
         [SortOrder(60)]
@@ -157,11 +157,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				// events.
 				if (Math.Abs(m_Length - value) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)
 				{
-					double NewValue = value;
 					// The signed difference is passed as the event's property name, e.g. a change
 					// from 10 to 12.5 sends "2.5", formatted with the current culture.
-					double ChangedValue = NewValue - m_Length;
-					m_Length = NewValue;
+					double ChangedValue = value - m_Length;
+					m_Length = value;
 
 					// the next two statements are necessary to notify appendable items to change quantity elements
 					this.ReactToChangeOfLength();
