@@ -58,10 +58,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             int Min = Math.Min(SourceCount, TargetCount);
             for (int i = 0; i < Min; i++)
             {
-                V ij = this[i];
+                V Target = this[i];
 
-                if (ij.GetType() == ItemHandlerToCopy[i].GetType())
-                    ij.CopyFrom(ItemHandlerToCopy[i]);
+                if (Target.GetType() == ItemHandlerToCopy[i].GetType())
+                    Target.CopyFrom(ItemHandlerToCopy[i]);
                 else
                     this.ReplaceItem(i, (V)ItemHandlerToCopy[i].Clone());
             }
@@ -138,16 +138,16 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             // is previous end section?
             if (Items.Count > 0)
             {
-                V LastEnvSection = Items[Items.Count - 1];
+                V LastSection = Items[Items.Count - 1];
 
                 // two end sections in a row are not allowed
-                if ((LastEnvSection.InternalFlags & Value.InternalFlags) == AdditionalFlags.EndSection)
+                if ((LastSection.InternalFlags & Value.InternalFlags) == AdditionalFlags.EndSection)
                     return false;
             }
 
-            bool Return = base.Insert(Key, Value);
+            bool Inserted = base.Insert(Key, Value);
 
-            if (Return)
+            if (Inserted)
             {
                 #region Set Previous and Next
 
@@ -199,7 +199,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 Value.LengthChangedEvent += UpdateSValues;
                 Value.GetIndexRequestHandler += SearchS;
             }
-            return Return;
+            return Inserted;
 
         }
 
@@ -226,8 +226,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             if (Key >= Count)
                 Key = Count - 1;
 
-            V EximinateItem = Items[Key];
-            if ((EximinateItem.InternalFlags & AdditionalFlags.EndSection) == AdditionalFlags.EndSection)
+            V ItemToRemove = Items[Key];
+            if ((ItemToRemove.InternalFlags & AdditionalFlags.EndSection) == AdditionalFlags.EndSection)
                 return null;
 
             // With two items where the second is an end section, removing the first would leave
@@ -400,14 +400,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             int Max = Count - 1;
 
             int idx = (Max + Min) / 2;
-            double l = 0.0;
+            double ItemLength = 0.0;
             V At;
 
             while (true)
             {
                 At = this[idx];
-                l = At.Length;
-                if ((At.S <= S) && (S < (At.S + l)))
+                ItemLength = At.Length;
+                if ((At.S <= S) && (S < (At.S + ItemLength)))
                 {
                     break;
                 }
@@ -436,11 +436,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public V[] GetItemsInRange(double StartKey, double EndKey)
         {
             List<V> ReturnItems = new List<V>();
-            foreach (V ret in Items)
+            foreach (V Item in Items)
             {
                 // This is a half-open range. An item starting exactly at EndKey is excluded.
-                if ((StartKey <= ret.S) && (ret.S < EndKey))
-                    ReturnItems.Add(ret);
+                if ((StartKey <= Item.S) && (Item.S < EndKey))
+                    ReturnItems.Add(Item);
             }
             return ReturnItems.ToArray();
         }
