@@ -170,27 +170,27 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// <param name="NewKey">New key, which is to set.</param>
         public override bool ChangeKey(MapPoint OldKey, MapPoint NewKey)
         {
-            BaseMap m = GetItem(OldKey);
-            if (m != null)
+            BaseMap Map = GetItem(OldKey);
+            if (Map != null)
             {
                 // If the type differs, the new key takes the actual type of the stored map, so the
                 // map and its key type stay consistent.
                 if (OldKey.MapType != NewKey.MapType)
                 {
-                    NewKey.MapType = m.GetType();
+                    NewKey.MapType = Map.GetType();
                 }
                 int oldkeyindex = GetIndexOfItem(OldKey);
-                m = RemoveWithoutCollectionChangedEvent(OldKey);
+                Map = RemoveWithoutCollectionChangedEvent(OldKey);
                 // If the new key is occupied, the insert shifts NewKey.X until a free spot is
                 // found.
-                bool result = InsertWithoutCollectionChangedEvent(NewKey, m);
+                bool result = InsertWithoutCollectionChangedEvent(NewKey, Map);
 
                 int newkeyindex = GetIndexOfItem(NewKey);
                 // No event is raised when the position in the list stays the same.
                 if (oldkeyindex != newkeyindex)
                 {
                     // send "Move" collection changed event
-                    EmitCollectionChangedEvent(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, m, newkeyindex, oldkeyindex));
+                    EmitCollectionChangedEvent(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, Map, newkeyindex, oldkeyindex));
                 }
 
                 return result;
@@ -316,9 +316,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public BaseMap ChangeType(MapPoint Key, MapTypes NewMapType)
         {
 
-            BaseMap m = GetItem(Key);
+            BaseMap OldMap = GetItem(Key);
 
-            if (m != null)
+            if (OldMap != null)
             {
                 BaseMap newMap;
 
@@ -350,14 +350,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 }
 
                 // copy old values into new map
-                newMap.CopyFrom(m);
+                newMap.CopyFrom(OldMap);
 
                 // replace
                 return ReplaceItem(Key, newMap);
             }
             else
             {
-                return m;
+                return OldMap;
             }
         }
 
