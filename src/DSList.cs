@@ -113,9 +113,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
         public IEnumerator<V> GetEnumerator()
         {
-            for (int Count = 0; Count < m_Items.Count; Count++)
+            for (int Index = 0; Index < m_Items.Count; Index++)
             {
-                yield return m_Items[Count];
+                yield return m_Items[Index];
             }
         }
         #endregion
