@@ -207,7 +207,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             // recursing back into this descriptor.
             PropertyDescriptorCollection SourceCollection = TypeDescriptor.GetProperties(this, true);
 
-            PropertyDescriptorCollection FilterdCollection = new PropertyDescriptorCollection(null);
+            PropertyDescriptorCollection FilteredCollection = new PropertyDescriptorCollection(null);
 
             foreach (PropertyDescriptor Item in SourceCollection)
             {
@@ -215,11 +215,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // A subclass hides a property from the grid by returning null from FilterModify.
                 if (MyProperty != null)
                 {
-                    FilterdCollection.Add(MyProperty);
+                    FilteredCollection.Add(MyProperty);
                 }
             }
 
-            return FilterdCollection;
+            return FilteredCollection;
         }
 
         /// <summary>
