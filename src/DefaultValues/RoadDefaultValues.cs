@@ -102,7 +102,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.DefaultValues
         private UserSignal[] CreateDefaultUserSignals()
         {
             // Order matters: each position in the array stands for the signal at that place.
-            UserSignal[] array = 
+            return new UserSignal[]
             {
                 new UserSignal()
                 {
@@ -167,8 +167,6 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.DefaultValues
                     Value = 0
                 }
             };
-
-            return array;
         }
     }
 }
