@@ -345,7 +345,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // This is the rise over half a profile at the given slope, capped by Height.
                 // Example: 45° and ProfileLength 2 give h = 1. With Height 0.5 the result is 0.5,
                 // a trapezoid with a flat top; with Height 2 the result is 1, a triangle.
-                double h = Math.Tan(Angle * (Math.PI / 180)) * ProfileLength / 2;
+                double h = Math.Tan(Angle * CircleBasedSegment.DegreeToRad) * ProfileLength / 2;
                 if (Height > h)
                 {
                     return h;
@@ -400,7 +400,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             double[] TM = new double[HSM.Length + 1];
             HSM.CopyTo(TM, 0);
             // The angle is appended as the last element, converted from degrees to radians.
-            TM[TM.Length - 1] = Angle * (Math.PI / 180);
+            TM[TM.Length - 1] = Angle * CircleBasedSegment.DegreeToRad;
             return TM;
         }
         protected override System.ComponentModel.PropertyDescriptor FilterModify(System.ComponentModel.PropertyDescriptor OriginalPropertydescriptor)

@@ -74,7 +74,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         {
             // Derived from the angle in degrees kept in the base Value, so both always describe
             // the same slope. Degrees to percent: tan(5.71°) * 100 ≈ 10 %.
-            get { return (Math.Tan(Value * (Math.PI / 180))) * 100; }
+            get { return (Math.Tan(Value * CircleBasedSegment.DegreeToRad)) * 100; }
             set
             {
                 // A change smaller than MinimalDoubleValue, or one outside the gradient limits,
@@ -209,7 +209,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         {
             // The .mat row holds the s-position and the angle in radians, not degrees and not
             // percent. Readers of the file expect this order and unit.
-            return new double[2] { S, Angle * (Math.PI / 180) };
+            return new double[2] { S, Angle * CircleBasedSegment.DegreeToRad };
         }
     }
 }

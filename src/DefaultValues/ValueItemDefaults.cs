@@ -73,7 +73,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.DefaultValues
         if (m_MinAngle != value && value < m_MaxAngle)
         {
           m_MinAngle = value;
-          m_MinGradient = Math.Tan(value * (Math.PI / 180)) * 100;
+          m_MinGradient = Math.Tan(value * CircleBasedSegment.DegreeToRad) * 100;
         }
       }
     }
@@ -89,7 +89,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.DefaultValues
         if (value != m_MaxAngle && value > m_MinAngle)
         {
           m_MaxAngle = value;
-          m_MaxGradient = Math.Tan(value * (Math.PI / 180)) * 100;
+          m_MaxGradient = Math.Tan(value * CircleBasedSegment.DegreeToRad) * 100;
         }
       }
     }
