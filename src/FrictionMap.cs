@@ -352,8 +352,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
     private void PrepareFrictionMap(StreamingContext c)
     {
       // Friction is a coefficient between 0 and 1, and the map enforces this range for every cell.
-      Map.MinimalAllowedValue = 0;
-      Map.MaximalAllowedValue = 1;
+      Map.MinimalAllowedValue = DefaultValues.GeneralSettings.MinFrictionValue;
+      Map.MaximalAllowedValue = DefaultValues.GeneralSettings.MaxFrictionValue;
     }
     #endregion
   }

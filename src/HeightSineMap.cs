@@ -460,7 +460,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         [LocalizedCategory("SurfaceCategory")]
         [HelpIDAttribute(528482381)]
         [SortOrder(50)]
-        [RangeCheckAttribute(0.0, 1.0)]
+        [RangeCheckAttribute(GeneralSettings.MinFrictionValue, GeneralSettings.MaxFrictionValue)]
         [StringFormat("{0:0.##}")]
         public double Friction
         {
@@ -473,7 +473,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 // Values outside [0, 1] are ignored silently, so Friction always stays within the
                 // range declared by RangeCheck.
-                if (Math.Abs(Friction - value) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue && 0.0 <= value && 1.0 >= value)
+                if (Math.Abs(Friction - value) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue && GeneralSettings.MinFrictionValue <= value && GeneralSettings.MaxFrictionValue >= value)
                 {
                     m_Friction = value;
                     EmitPropertyChangedEvent(new PropertyChangedEventArgs("Friction"));
