@@ -144,7 +144,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 }
             }
             // Type 1 (Smooth) cannot import without transition lengths.
-            if (type == 1 && TransitionLength == null)
+            if (type == (int)InterpolationTypes.Smooth && TransitionLength == null)
             {
                 Messages.MessageHandling.SubmitImportFailed(Properties.Resources.ImportValueItemsMissingRequiredTransitionLength);
                 return null;
@@ -170,13 +170,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             // items.
             switch (type)
             {
-                case 0:
+                case (int)InterpolationTypes.Linear:
                     HeightInterpolation = InterpolationTypes.Linear;
                     break;
-                case 1:
+                case (int)InterpolationTypes.Smooth:
                     HeightInterpolation = InterpolationTypes.Smooth;
                     break;
-                case 2:
+                case (int)InterpolationTypes.Cubic:
                     HeightInterpolation = InterpolationTypes.Cubic;
                     break;
                 default:
