@@ -624,13 +624,13 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             // Type 1 creates a friction map and type 2 a height map.
             switch (type)
             {
-                case 1:
+                case (int)MapTypes.FrictionMap:
                 {
                     ret = new FrictionMap(S.Length, D.Length);
                     (ret as FrictionMap).FrictionMapTableType = FrictionMapType.Table;
                     break;
                 }
-                case 2:
+                case (int)MapTypes.HeightMap:
                 {
                     ret = new HeightMap(S.Length, D.Length);
                     break;
