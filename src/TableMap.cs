@@ -591,26 +591,26 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
             // Each entry must be strictly greater than the previous one; starting from negative
             // infinity lets the first entry always pass, and an equal neighbour fails.
-            double tmpD = double.NegativeInfinity;
+            double PreviousEntry = double.NegativeInfinity;
             for (int s = 0; s < S.Length; s++)
             {
-                if (tmpD >= S[s])
+                if (PreviousEntry >= S[s])
                 {
                     MessageHandling.SubmitImportFailed(Properties.Resources.ImportTableMapNonMonotonS);
                     return (null);
                 }
-                tmpD = S[s];
+                PreviousEntry = S[s];
             }
 
-            tmpD = double.NegativeInfinity;
+            PreviousEntry = double.NegativeInfinity;
             for (int d = 0; d < D.Length; d++)
             {
-                if (tmpD >= D[d])
+                if (PreviousEntry >= D[d])
                 {
                     MessageHandling.SubmitImportFailed(Properties.Resources.ImportTableMapNonMonotonD);
                     return (null);
                 }
-                tmpD = D[d];
+                PreviousEntry = D[d];
             }
 
             // The constructor clamps the sizes to the allowed table size, so a file with more or
@@ -793,9 +793,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
         public bool ReadMATFile(string FilePath)
         {
-            TableMap t = ImportMATFile(FilePath);
+            TableMap ImportedMap = ImportMATFile(FilePath);
 
-            if (t == null)
+            if (ImportedMap == null)
             {
                 return (false);
             }
@@ -803,7 +803,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 // Only the vectors and values are taken from the imported map; its name, start
                 // point and type are not copied here.
-                return (UpdateMapContent(t.DoubleVectorS, t.DoubleVectorD, t.DoubleMap));
+                return (UpdateMapContent(ImportedMap.DoubleVectorS, ImportedMap.DoubleVectorD, ImportedMap.DoubleMap));
             }
         }
 
@@ -842,21 +842,21 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 }
             }
 
-            torneTec.CSMatIO.Types.MLStructure tmp = new torneTec.CSMatIO.Types.MLStructure("map", new int[] { 1, 1 });
-            tmp["type", 0] = new torneTec.CSMatIO.Types.MLDouble("type", new double[1][] { new double[] { (int)Type } });
-            tmp["v", 0] = new torneTec.CSMatIO.Types.MLDouble("v", correctVD);
-            tmp["s", 0] = new torneTec.CSMatIO.Types.MLDouble("s", correctS);
-            tmp["d", 0] = new torneTec.CSMatIO.Types.MLDouble("d", correctD);
-            tmp["s0", 0] = new torneTec.CSMatIO.Types.MLDouble("s0", new double[1][] { new double[] { StartPoint.X } });
-            tmp["d0", 0] = new torneTec.CSMatIO.Types.MLDouble("d0", new double[1][] { new double[] { StartPoint.Y } });
+            torneTec.CSMatIO.Types.MLStructure MapStructure = new torneTec.CSMatIO.Types.MLStructure("map", new int[] { 1, 1 });
+            MapStructure["type", 0] = new torneTec.CSMatIO.Types.MLDouble("type", new double[1][] { new double[] { (int)Type } });
+            MapStructure["v", 0] = new torneTec.CSMatIO.Types.MLDouble("v", correctVD);
+            MapStructure["s", 0] = new torneTec.CSMatIO.Types.MLDouble("s", correctS);
+            MapStructure["d", 0] = new torneTec.CSMatIO.Types.MLDouble("d", correctD);
+            MapStructure["s0", 0] = new torneTec.CSMatIO.Types.MLDouble("s0", new double[1][] { new double[] { StartPoint.X } });
+            MapStructure["d0", 0] = new torneTec.CSMatIO.Types.MLDouble("d0", new double[1][] { new double[] { StartPoint.Y } });
             
-            List<torneTec.CSMatIO.Types.MLArray> tmpList = new List<torneTec.CSMatIO.Types.MLArray>();
-            tmpList.Add(tmp);
+            List<torneTec.CSMatIO.Types.MLArray> MATOutput = new List<torneTec.CSMatIO.Types.MLArray>();
+            MATOutput.Add(MapStructure);
             
             try
             {
-                string filePath = SerializeHelper.FormatFilePath(FilePath, ".mat"); 
-                torneTec.CSMatIO.Io.MatFileWriter writer = new torneTec.CSMatIO.Io.MatFileWriter(filePath, tmpList, true);
+                string FilenameWithExtension = SerializeHelper.FormatFilePath(FilePath, GeneralSettings.FileExtentionMatfile); 
+                torneTec.CSMatIO.Io.MatFileWriter writer = new torneTec.CSMatIO.Io.MatFileWriter(FilenameWithExtension, MATOutput, true);
                 MessageHandling.SubmitExportSucceed();
                 return (true);
             }
