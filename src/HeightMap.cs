@@ -49,11 +49,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
     public override double[] WriteMAT()
     {
-      double[] bytes = base.WriteMAT();
+      double[] Data = base.WriteMAT();
       // The first entry of the base MAT output is raised by 5 for height maps; the output of other
       // map types is unchanged.
-      bytes[0] += 5;
-      return bytes;
+      Data[0] += 5;
+      return Data;
     }
 
     public override bool IsValidEnumValue(string PropertyName, Type EnumType, object EnumValue)
@@ -98,9 +98,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       {
         // These properties are wrapped so that they appear in the height map category in the grid;
         // all other properties keep the base filtering.
-        var TmpPropertyDescriptor = new AddAttributePropertyDescriptor(OriginalPropertydescriptor);
-        TmpPropertyDescriptor.AddAttribute(new LocalizedCategoryAttribute("CustomHeightMapCategory"));
-        return TmpPropertyDescriptor;
+        var NewPropertyDescriptor = new AddAttributePropertyDescriptor(OriginalPropertydescriptor);
+        NewPropertyDescriptor.AddAttribute(new LocalizedCategoryAttribute("CustomHeightMapCategory"));
+        return NewPropertyDescriptor;
       }
       else
       {

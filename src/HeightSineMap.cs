@@ -393,15 +393,15 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         }
         public override double[] WriteMAT()
         {
-            double[] HSM = base.WriteMAT();
+            double[] SineMapData = base.WriteMAT();
             // The type code becomes one above the sine map's code, which marks the row as a
             // trapezoid.
-            HSM[0]++;
-            double[] TM = new double[HSM.Length + 1];
-            HSM.CopyTo(TM, 0);
+            SineMapData[0]++;
+            double[] Data = new double[SineMapData.Length + 1];
+            SineMapData.CopyTo(Data, 0);
             // The angle is appended as the last element, converted from degrees to radians.
-            TM[TM.Length - 1] = Angle * CircleBasedSegment.DegreeToRad;
-            return TM;
+            Data[Data.Length - 1] = Angle * CircleBasedSegment.DegreeToRad;
+            return Data;
         }
         protected override System.ComponentModel.PropertyDescriptor FilterModify(System.ComponentModel.PropertyDescriptor OriginalPropertydescriptor)
         {
