@@ -188,8 +188,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			}
 
 			// An empty container element holds no items, so the reader only moves past it.
-			bool IsEmpty = XMLReader.IsEmptyElement;
-			if (IsEmpty)
+			if (XMLReader.IsEmptyElement)
 			{
 				XMLReader.Read();
 				return;
@@ -794,9 +793,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 			// Each item's values are concatenated in enumeration order, e.g. two bridge sections
 			// give 6 values.
 			List<double> MATList = new List<double>();
-            foreach (V TrafficSection in m_Items)
+            foreach (V Item in m_Items)
             {
-                MATList.AddRange(TrafficSection.WriteMAT());
+                MATList.AddRange(Item.WriteMAT());
             }
 			return MATList.ToArray();
 		}
