@@ -172,8 +172,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             XmlSerializer IntSerializer = new XmlSerializer(typeof(int));
 
             // An empty element leaves the current size and values untouched; the reader moves past it.
-            bool IsEmptyElement = XMLReader.IsEmptyElement;
-            if (IsEmptyElement) {
+            if (XMLReader.IsEmptyElement) {
                 XMLReader.Read();
                 return;
             }
@@ -234,17 +233,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
         public virtual void Transpose() {
             // The counts are swapped first so the new array gets the transposed shape; a 2x3 table
             // becomes 3x2 with new[i,j] = old[j,i].
-            int tmpMax = Row;
+            int OldRow = Row;
             m_Row = Column;
-            m_Column = tmpMax;
+            m_Column = OldRow;
 
-            double[,] tmpTable = new double[Column, Row];
+            double[,] TransposedTable = new double[Column, Row];
             for (int i = 0; i < m_Column; i++) {
                 for (int j = 0; j < m_Row; j++) {
-                    tmpTable[i, j] = m_Table[j, i];
+                    TransposedTable[i, j] = m_Table[j, i];
                 }
             }
-            m_Table = tmpTable;
+            m_Table = TransposedTable;
         }
 
         /// <summary>
