@@ -277,17 +277,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             return base.DistanceTo(Reference);
         }
 
-        private void Init(Type MapTapeGiven)
+        private void Init(Type GivenMapType)
         {
             // A null type falls back to BaseMap. That case goes through the property setter, while
             // the other case sets the field directly.
-            if (MapTapeGiven == null)
+            if (GivenMapType == null)
             {
                 MapType = typeof(BaseMap);
             }
             else
             {
-                m_MapType = MapTapeGiven;
+                m_MapType = GivenMapType;
             }
         }
 
