@@ -1942,7 +1942,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 				return false;
 			}
 
-			var Result = (DialogResult)MessageHandling.AskForApplingRule(CategoryName, ItemsAffected, DeltaS, AppliedItems);
+			var Result = (DialogResult)MessageHandling.AskForApplyingRule(CategoryName, ItemsAffected, DeltaS, AppliedItems);
 
 			// Ask the user whether the rule shall be applied or not.
 			if (Result == DialogResult.Yes)

@@ -57,7 +57,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.Messages
     /// <summary>
     /// Returns the user's answer, which the caller uses to decide whether the rule is applied.
     /// </summary>
-    public static object AskForApplingRule(string CategoryName, string RemovedItems, double DeltaS, string MovedItems)
+    public static object AskForApplyingRule(string CategoryName, string RemovedItems, double DeltaS, string MovedItems)
     {
       return Submit(new DATA_APPLY_RULE(CategoryName, RemovedItems, DeltaS, MovedItems));
     }
