@@ -272,17 +272,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                     case InterpolationTypes.Smooth:
                     case InterpolationTypes.Cubic: {
                             V Successor = Successors[0];
-                            double v1 = Successor.Value - Predecessor.Value;
-                            double s1 = Successor.S - Predecessor.S;
+                            double ValueDifference = Successor.Value - Predecessor.Value;
+                            double SDifference = Successor.S - Predecessor.S;
                             // This is the slope between the two neighbours. For example, (0 m,
-                            // 2.0) and (10 m, 4.0) give mp = 0.2, so S = 5 yields 2.0 + 5·0.2 =
-                            // 3.0.
-                            double mp = v1 / s1;
+                            // 2.0) and (10 m, 4.0) give a slope of 0.2, so S = 5 yields
+                            // 2.0 + 5·0.2 = 3.0.
+                            double Slope = ValueDifference / SDifference;
 
-                            double del = S - Predecessor.S;
-                            double add = del * mp;
+                            double DistanceFromPredecessor = S - Predecessor.S;
+                            double ValueIncrease = DistanceFromPredecessor * Slope;
 
-                            return new V { Name = string.Empty, S = S, Value = Predecessor.Value + add };
+                            return new V { Name = string.Empty, S = S, Value = Predecessor.Value + ValueIncrease };
                         }
                 }
 
@@ -340,7 +340,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 MLOutput.Add(CurrentStructure);
 
                 // This makes the written file carry a .mat extension.
-                string FilenameWithExtension = SerializeHelper.FormatFilePath(FilePath, ".mat");
+                string FilenameWithExtension = SerializeHelper.FormatFilePath(FilePath, GeneralSettings.FileExtentionMatfile);
                 new MatFileWriter(FilenameWithExtension, MLOutput, true);
                 
                 Messages.MessageHandling.SubmitExportSucceed();
@@ -522,20 +522,19 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
             }
 
             // dataset seems to be ok, so insert it
-            List<V> MLValueItems = new List<V>();
+            List<V> ImportedItems = new List<V>();
 
             for(int Index = 0; Index < sValues.Length; Index++)
-                MLValueItems.Add(new V { S = sValues[Index], Value = vValues[Index] });
+                ImportedItems.Add(new V { S = sValues[Index], Value = vValues[Index] });
 
             // convert into array
-            V[] ValueItems = MLValueItems.ToArray();
+            V[] ValueItems = ImportedItems.ToArray();
 
             // check for duplicates
             SortedDictionary<double, V> Dict = new SortedDictionary<double, V>();
 
             // no duplicates found || no zero index found
-            bool DuplicatesFound = true;
-            // DuplicatesFound is inverted, so it stays true while there are no duplicates.
+            bool NoDuplicatesFound = true;
             bool ZeroFound = false;
 
             foreach(V Item in ValueItems) {
@@ -548,7 +547,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 if(!Dict.Keys.Any(S => Math.Abs(S - Item.S) <= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue)) {
                     Dict.Add(Item.S, Item);
                 } else {
-                    DuplicatesFound = false;
+                    NoDuplicatesFound = false;
                 }
             }
 
@@ -564,7 +563,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data {
                 return null;
             }
 
-            if(!DuplicatesFound) {
+            if(!NoDuplicatesFound) {
                 Messages.MessageHandling.SubmitImportFailed(Properties.Resources.ImportValueItemsDuplicateS);
                 return null;
             }
