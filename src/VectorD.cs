@@ -197,9 +197,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
 
             List<double> Copy = new List<double>(Row);
 
-            foreach (double Point in this)
+            foreach (double Entry in this)
             {
-                Copy.Add(Point);
+                Copy.Add(Entry);
             }
             
             Copy.Sort();
@@ -322,19 +322,19 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             Position = DefaultValues.DefaultValue.RangeCheck(Position, 0, Row - 1);
 
             // Deleting a Row is possible, because a vector is constantly monotonic.
-            double ByDefaultValues = this[Position];
+            double RemovedValue = this[Position];
             base.Transpose();
             base.DeleteColumn(Position);
             base.Transpose();
             // correction of values. move last entry to new endpoint, such that there always has to be one entry.
             if (Position == 0)
             {
-                this[0] = ByDefaultValues;
+                this[0] = RemovedValue;
             }
             // Row has already shrunk here, so Position == Row means the last row was deleted.
             if (Position == Row)
             {
-                this[Row - 1] = ByDefaultValues;
+                this[Row - 1] = RemovedValue;
             }
         }
         /// <summary>
