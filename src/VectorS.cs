@@ -69,7 +69,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         base.Transpose();
       }
 
-      //Step 1: Sortieren + Verschieben!
+      // Sort the entries.
       List<double> sortedVector = new List<double>(Column);
       foreach (double value in this)
       {
@@ -77,23 +77,23 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       }
       sortedVector.Sort();
 
-      //Step2: Move SortedVector
-      var v = -sortedVector[0];
+      // Shift the sorted entries so that the first one becomes 0.
+      var Shift = -sortedVector[0];
 
-      //Step 3: Delete double entries
+      // Delete double entries.
       List<double> reducedVector = new List<double>(Column);
       var former = double.NegativeInfinity;
 
       foreach (double value in sortedVector)
       {
-        var process = value + v;
+        var ShiftedValue = value + Shift;
         // Equal values after sorting are kept only once, so the result is strictly ascending, as
         // UpdateVector requires.
-        if (former < process)
+        if (former < ShiftedValue)
         {
-          reducedVector.Add(process);
+          reducedVector.Add(ShiftedValue);
         }
-        former = process;
+        former = ShiftedValue;
       }
 
       //Calc a new SVector from the respect to the other entries..
@@ -109,9 +109,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       // normalized through CopyFrom instead of being rejected.
       if (this[0] != 0 || Row!=1 || !CheckMonotony())
       {
-        VectorS OldVector = new VectorS();
-        OldVector.CopyFrom(this);
-        base.CopyFrom(OldVector);
+        VectorS TempVector = new VectorS();
+        TempVector.CopyFrom(this);
+        base.CopyFrom(TempVector);
       }
     }
 
@@ -193,11 +193,11 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
       Position = DefaultValue.RangeCheck(Position, 0, Column - 1);
       // When the first column is deleted, its value 0 is moved into the new first entry so the
       // vector still starts at 0.
-      double tmp = this[Position];
+      double RemovedValue = this[Position];
       base.DeleteColumn(Position);
       if (Position == 0)
       {
-        this[0] = tmp;
+        this[0] = RemovedValue;
       }
     }
 
