@@ -18,23 +18,23 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.Serialization
     /// </summary>
     public static void Serialize<V>(string FilePath, V ObjectToSerialize)
     {
-      using (FileStream ms = new FileStream(FilePath, FileMode.Create))
+      using (FileStream OutputFile = new FileStream(FilePath, FileMode.Create))
       {
-        Serialize(ms, ObjectToSerialize);
+        Serialize(OutputFile, ObjectToSerialize);
       }
     }
 
     /// <summary>
     /// Writes the object as XML to the stream, which stays open.
     /// </summary>
-    public static void Serialize<V>(Stream ms, V ObjectToSerialize)
+    public static void Serialize<V>(Stream OutputStream, V ObjectToSerialize)
     {
       // The XMLSettings describe the format of the rd3-file.
       XmlWriterSettings XMLSettings = new XmlWriterSettings();
       XMLSettings.Indent = true;
       XMLSettings.Encoding = Encoding.UTF8;
 
-      using (XmlWriter writer = XmlWriter.Create(ms, XMLSettings))
+      using (XmlWriter writer = XmlWriter.Create(OutputStream, XMLSettings))
       {
         DataContractSerializer serializer = new DataContractSerializer(typeof(V));
         serializer.WriteObject(writer, ObjectToSerialize);
@@ -48,10 +48,10 @@ namespace torneTec.ModelDesk.RoadGenerator.Data.Serialization
     /// </summary>
     public static V Deserialize<V>(string FileName)
     {
-      using (FileStream ms = new FileStream(FileName, FileMode.Open, FileAccess.Read))
+      using (FileStream InputFile = new FileStream(FileName, FileMode.Open, FileAccess.Read))
       {
         DataContractSerializer serializer = new DataContractSerializer(typeof(V));
-        return (V)serializer.ReadObject(ms);
+        return (V)serializer.ReadObject(InputFile);
       }
     }
 
