@@ -257,7 +257,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// <returns></returns>
         public BaseMap[] FindMapsInArea<V>(Point RangeS, Point RangeD = null) where V : BaseMap
         {
-            List<BaseMap> PositiveYMapList = new List<BaseMap>();
+            List<BaseMap> MapsInArea = new List<BaseMap>();
             bool IsPositiveLengthRangeCondition;
             bool IsNormalLengthRangeCondition;
             bool IsPositiveWidthEndRangeCondition;
@@ -265,8 +265,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             bool IsPositiveWidthMapRangeCondition;
             // Collects the maps that start up to X = RangeS.Y, whatever their Y. RangeS.X is the
             // start and RangeS.Y the end of the longitudinal range.
-            BaseMap[] PosYMaps = GetItemsInRange(new MapPoint(0, double.NegativeInfinity, typeof(V)), new MapPoint(RangeS.Y, double.PositiveInfinity, typeof(V)));
-            foreach (BaseMap MapInRange in PosYMaps)
+            BaseMap[] CandidateMaps = GetItemsInRange(new MapPoint(0, double.NegativeInfinity, typeof(V)), new MapPoint(RangeS.Y, double.PositiveInfinity, typeof(V)));
+            foreach (BaseMap MapInRange in CandidateMaps)
             {
                 // The map's end (start + length) lies at or behind the range start, so the map
                 // overlaps the range.
@@ -283,7 +283,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                         // overlaps the lateral range.
                         if (IsPositiveWidthStartRangeCondition && IsPositiveWidthMapRangeCondition)
                         {
-                            PositiveYMapList.Add(MapInRange);
+                            MapsInArea.Add(MapInRange);
                         }
                     }
                     else if (IsPositiveLengthRangeCondition)
@@ -294,17 +294,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                         IsPositiveWidthMapRangeCondition = MapInRange.EndPointLeft.Y >= RangeD.X;
                         if (IsPositiveWidthEndRangeCondition && IsPositiveWidthMapRangeCondition)
                         {
-                            PositiveYMapList.Add(MapInRange);
+                            MapsInArea.Add(MapInRange);
                         }
                     }
                 }
                 else if (IsPositiveLengthRangeCondition || IsNormalLengthRangeCondition)
                 {
                     /** Add the map to the List **/
-                    PositiveYMapList.Add(MapInRange);
+                    MapsInArea.Add(MapInRange);
                 }
             }
-            return PositiveYMapList.ToArray();
+            return MapsInArea.ToArray();
         }
 
         /// <summary>
