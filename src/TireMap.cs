@@ -22,7 +22,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
   public class TireMap : RegionMap
   {
     /// <summary>
-    /// The setter converts the tire parameter with an int cast when writing the MAT record.
+    /// WriteMAT writes the tire parameter into the MAT record as an int.
     /// </summary>
     private SurfaceConditionTypes m_Tireparameter;
 
