@@ -170,27 +170,27 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// <param name="NewKey">New key, which is to set.</param>
         public override bool ChangeKey(MapPoint OldKey, MapPoint NewKey)
         {
-            BaseMap m = GetItem(OldKey);
-            if (m != null)
+            BaseMap Map = GetItem(OldKey);
+            if (Map != null)
             {
                 // If the type differs, the new key takes the actual type of the stored map, so the
                 // map and its key type stay consistent.
                 if (OldKey.MapType != NewKey.MapType)
                 {
-                    NewKey.MapType = m.GetType();
+                    NewKey.MapType = Map.GetType();
                 }
                 int oldkeyindex = GetIndexOfItem(OldKey);
-                m = RemoveWithoutCollectionChangedEvent(OldKey);
+                Map = RemoveWithoutCollectionChangedEvent(OldKey);
                 // If the new key is occupied, the insert shifts NewKey.X until a free spot is
                 // found.
-                bool result = InsertWithoutCollectionChangedEvent(NewKey, m);
+                bool result = InsertWithoutCollectionChangedEvent(NewKey, Map);
 
                 int newkeyindex = GetIndexOfItem(NewKey);
                 // No event is raised when the position in the list stays the same.
                 if (oldkeyindex != newkeyindex)
                 {
                     // send "Move" collection changed event
-                    EmitCollectionChangedEvent(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, m, newkeyindex, oldkeyindex));
+                    EmitCollectionChangedEvent(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, Map, newkeyindex, oldkeyindex));
                 }
 
                 return result;
@@ -257,7 +257,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         /// <returns></returns>
         public BaseMap[] FindMapsInArea<V>(Point RangeS, Point RangeD = null) where V : BaseMap
         {
-            List<BaseMap> PositiveYMapList = new List<BaseMap>();
+            List<BaseMap> MapsInArea = new List<BaseMap>();
             bool IsPositiveLengthRangeCondition;
             bool IsNormalLengthRangeCondition;
             bool IsPositiveWidthEndRangeCondition;
@@ -265,8 +265,8 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             bool IsPositiveWidthMapRangeCondition;
             // Collects the maps that start up to X = RangeS.Y, whatever their Y. RangeS.X is the
             // start and RangeS.Y the end of the longitudinal range.
-            BaseMap[] PosYMaps = GetItemsInRange(new MapPoint(0, double.NegativeInfinity, typeof(V)), new MapPoint(RangeS.Y, double.PositiveInfinity, typeof(V)));
-            foreach (BaseMap MapInRange in PosYMaps)
+            BaseMap[] CandidateMaps = GetItemsInRange(new MapPoint(0, double.NegativeInfinity, typeof(V)), new MapPoint(RangeS.Y, double.PositiveInfinity, typeof(V)));
+            foreach (BaseMap MapInRange in CandidateMaps)
             {
                 // The map's end (start + length) lies at or behind the range start, so the map
                 // overlaps the range.
@@ -283,7 +283,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                         // overlaps the lateral range.
                         if (IsPositiveWidthStartRangeCondition && IsPositiveWidthMapRangeCondition)
                         {
-                            PositiveYMapList.Add(MapInRange);
+                            MapsInArea.Add(MapInRange);
                         }
                     }
                     else if (IsPositiveLengthRangeCondition)
@@ -294,17 +294,17 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                         IsPositiveWidthMapRangeCondition = MapInRange.EndPointLeft.Y >= RangeD.X;
                         if (IsPositiveWidthEndRangeCondition && IsPositiveWidthMapRangeCondition)
                         {
-                            PositiveYMapList.Add(MapInRange);
+                            MapsInArea.Add(MapInRange);
                         }
                     }
                 }
                 else if (IsPositiveLengthRangeCondition || IsNormalLengthRangeCondition)
                 {
                     /** Add the map to the List **/
-                    PositiveYMapList.Add(MapInRange);
+                    MapsInArea.Add(MapInRange);
                 }
             }
-            return PositiveYMapList.ToArray();
+            return MapsInArea.ToArray();
         }
 
         /// <summary>
@@ -316,9 +316,9 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         public BaseMap ChangeType(MapPoint Key, MapTypes NewMapType)
         {
 
-            BaseMap m = GetItem(Key);
+            BaseMap OldMap = GetItem(Key);
 
-            if (m != null)
+            if (OldMap != null)
             {
                 BaseMap newMap;
 
@@ -350,14 +350,14 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 }
 
                 // copy old values into new map
-                newMap.CopyFrom(m);
+                newMap.CopyFrom(OldMap);
 
                 // replace
                 return ReplaceItem(Key, newMap);
             }
             else
             {
-                return m;
+                return OldMap;
             }
         }
 

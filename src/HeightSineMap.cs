@@ -345,7 +345,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
                 // This is the rise over half a profile at the given slope, capped by Height.
                 // Example: 45° and ProfileLength 2 give h = 1. With Height 0.5 the result is 0.5,
                 // a trapezoid with a flat top; with Height 2 the result is 1, a triangle.
-                double h = Math.Tan(Angle * (Math.PI / 180)) * ProfileLength / 2;
+                double h = Math.Tan(Angle * CircleBasedSegment.DegreeToRad) * ProfileLength / 2;
                 if (Height > h)
                 {
                     return h;
@@ -393,15 +393,15 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         }
         public override double[] WriteMAT()
         {
-            double[] HSM = base.WriteMAT();
+            double[] SineMapData = base.WriteMAT();
             // The type code becomes one above the sine map's code, which marks the row as a
             // trapezoid.
-            HSM[0]++;
-            double[] TM = new double[HSM.Length + 1];
-            HSM.CopyTo(TM, 0);
+            SineMapData[0]++;
+            double[] Data = new double[SineMapData.Length + 1];
+            SineMapData.CopyTo(Data, 0);
             // The angle is appended as the last element, converted from degrees to radians.
-            TM[TM.Length - 1] = Angle * (Math.PI / 180);
-            return TM;
+            Data[Data.Length - 1] = Angle * CircleBasedSegment.DegreeToRad;
+            return Data;
         }
         protected override System.ComponentModel.PropertyDescriptor FilterModify(System.ComponentModel.PropertyDescriptor OriginalPropertydescriptor)
         {
@@ -460,7 +460,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
         [LocalizedCategory("SurfaceCategory")]
         [HelpIDAttribute(528482381)]
         [SortOrder(50)]
-        [RangeCheckAttribute(0.0, 1.0)]
+        [RangeCheckAttribute(GeneralSettings.MinFrictionValue, GeneralSettings.MaxFrictionValue)]
         [StringFormat("{0:0.##}")]
         public double Friction
         {
@@ -473,7 +473,7 @@ namespace torneTec.ModelDesk.RoadGenerator.Data
             {
                 // Values outside [0, 1] are ignored silently, so Friction always stays within the
                 // range declared by RangeCheck.
-                if (Math.Abs(Friction - value) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue && 0.0 <= value && 1.0 >= value)
+                if (Math.Abs(Friction - value) >= DefaultValue.Instance.GeneralSettings.MinimalDoubleValue && GeneralSettings.MinFrictionValue <= value && GeneralSettings.MaxFrictionValue >= value)
                 {
                     m_Friction = value;
                     EmitPropertyChangedEvent(new PropertyChangedEventArgs("Friction"));
